@@ -1,0 +1,23 @@
+using UnityEngine;
+using DG.Tweening;
+
+public class Sequences : MonoBehaviour
+{
+    public Transform target;
+
+    void Start()
+    {
+        Sequence mySequence = DOTween.Sequence();
+
+        mySequence.Append(target.DOMoveY(2, 1));
+        mySequence.Join(target.DORotate(new Vector3(0, 135, 0), 1));
+
+        mySequence.Append(target.DOScaleY(0.2f, 1));
+
+        // Inserted at time 0 and lasting the whole sequence (2 s), the X move runs under both
+        // appended steps.
+        mySequence.Insert(0, target.DOMoveX(4, mySequence.Duration()).SetRelative());
+
+        mySequence.SetLoops(4, LoopType.Yoyo);
+    }
+}
