@@ -105,3 +105,12 @@ public class GetUserInput : MonoBehaviour
 		tapRecognizer.OnGesture-= OnHandTap;
 	}
 }
+
+public enum ScreenTouchType
+{
+	skillTouch,
+	ZhangyuBattle,
+	Interactive,
+	GameOver,
+	NoTouch
+}

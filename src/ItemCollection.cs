@@ -168,3 +168,9 @@ public class ItemCollection : BaseFloatingCollection {
 		sr.enabled = false;
 	}
 }
+
+public enum CollectionItemType
+{
+	Qidianzhuangzhi,
+	Tuijinzhuangzhi
+}

@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using DG.Tweening;
 
 public class MyTools : MonoBehaviour
 {
@@ -81,6 +82,22 @@ public class MyTools : MonoBehaviour
 	{
 	}
 
+
+	/// <summary>
+	/// Runs method after yieldTime seconds, on this object that survives scene loads.
+	/// </summary>
+	public void YieldMethod(float yieldTime, System.Action method)
+	{
+		StartCoroutine(IE_YieldMethod(yieldTime, method));
+	}
+
+	/// <summary>
+	/// A short shake of the touched object, after delay seconds.
+	/// </summary>
+	public void TweenShake(GameObject target, float delay = 0)
+	{
+		target.transform.DOLocalRotate(new Vector3(0, 0, 10), 0.05f).SetRelative().SetLoops(4, LoopType.Yoyo).SetDelay(delay);
+	}
 
 	IEnumerator IE_ShowGuide(GameObject target, float waitTime, System.Action hideAction)
 	{

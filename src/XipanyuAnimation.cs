@@ -213,3 +213,10 @@ public class XipanyuAnimation : MonoBehaviour
     }
     #endregion
 }
+
+public enum XipanyuStatus
+{
+    Idle,
+    Forward,
+    Back
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts the engine for a test: a player scene, or an empty scene to place the game's components in.</summary>
+static class World
+{
+    public static void Scene(string name)
+    {
+        Engine.Output = null;
+        Host.Start(name);
+    }
+
+    public static void Empty()
+    {
+        Engine.Output = null;
+        Engine.Reset();
+        Scenes.Register();
+        Engine.Scenes["empty"] = () => { };
+        Engine.LoadNow("empty");
+    }
+
+    public static bool Printed(string text) => Engine.Lines.Exists(l => l.Contains(text));
+    public static int Count(string text) => Engine.Lines.FindAll(l => l.EndsWith(text)).Count;
+}
