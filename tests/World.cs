@@ -21,6 +21,9 @@ static class World
         Engine.LoadNow("empty");
     }
 
+    public static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.01f) =>
+        Assert.True((expected - actual).magnitude <= tolerance, $"expected {expected}, got {actual}");
+
     public static bool Printed(string text) => Engine.Lines.Exists(l => l.Contains(text));
     public static int Count(string text) => Engine.Lines.FindAll(l => l.EndsWith(text)).Count;
 }

@@ -9,6 +9,8 @@ public static partial class Scenes
     public static void Register()
     {
         Engine.Scenes["start"] = Start;
+        Engine.Scenes["Basics"] = Basics;
+        Engine.Scenes["Sequences"] = Sequences;
     }
 
     /// <summary>The start movie: its controller, which plays the welcome sound and goes on to the title.</summary>
@@ -16,5 +18,21 @@ public static partial class Scenes
     {
         Kit.MainCamera();
         Kit.Add<StartMovieController>("StartMovie");
+    }
+
+    /// <summary>The first tween demo: two cubes moving 2 left and 2 up and back, forever.</summary>
+    static void Basics()
+    {
+        Kit.MainCamera();
+        var demo = Kit.Add<Basics>("Basics");
+        demo.cubeA = Kit.Add<MeshRenderer>("CubeA", null, -2, 0).transform;
+        demo.cubeB = Kit.Add<MeshRenderer>("CubeB", null, 2, 0).transform;
+    }
+
+    /// <summary>The second tween demo: one cube running a sequence four times, to and fro.</summary>
+    static void Sequences()
+    {
+        Kit.MainCamera();
+        Kit.Add<Sequences>("Sequences").target = Kit.Add<MeshRenderer>("Cube").transform;
     }
 }
