@@ -9,6 +9,9 @@ public static partial class Scenes
     public static void Register()
     {
         Engine.Scenes["start"] = Start;
+        Engine.Scenes["title"] = Title;
+        Engine.Scenes["menu"] = Menu;
+        Engine.Scenes["choose"] = Choose;
         Engine.Scenes["Basics"] = Basics;
         Engine.Scenes["Sequences"] = Sequences;
     }

@@ -206,6 +206,7 @@ namespace UnityEngine
         public static void Frame()
         {
             frame++;
+            time = frame * FrameTime;
             RunStarts();
             while ((fixedSteps + 1) * FixedTime <= frame * FrameTime + 1e-9)
             {
