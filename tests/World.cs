@@ -26,4 +26,15 @@ static class World
 
     public static bool Printed(string text) => Engine.Lines.Exists(l => l.Contains(text));
     public static int Count(string text) => Engine.Lines.FindAll(l => l.EndsWith(text)).Count;
+
+    /// <summary>Holds the finger right of the boat until it passes x, or the time runs out.</summary>
+    public static void DriveTo(float x, float seconds = 60)
+    {
+        var boat = GameObject.Find("Boat").transform;
+        Host.Down(new Vector2(1900, 540));
+        for (float t = 0; t < seconds && boat.position.x < x; t += 0.1f) Host.Wait(0.1f);
+        Host.Up();
+    }
+
+    public static void Buy() => Store.Billing.TestPurchase(MgrUnlock.UnlockProduct);
 }

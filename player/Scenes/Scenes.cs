@@ -12,6 +12,7 @@ public static partial class Scenes
         Engine.Scenes["title"] = Title;
         Engine.Scenes["menu"] = Menu;
         Engine.Scenes["choose"] = Choose;
+        Engine.Scenes["Scene1"] = Scene1;
         Engine.Scenes["Basics"] = Basics;
         Engine.Scenes["Sequences"] = Sequences;
     }
