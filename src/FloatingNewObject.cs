@@ -11,7 +11,7 @@ public class FloatingNewObject : MonoBehaviour
     [Tooltip("浮力的弹性")]
     public float stiffness = 20f;
     [Tooltip("上下运动的阻尼")]
-    public float damping = 2f;
+    public float damping = 9f;
 
     private Rigidbody body;
     private WaterTester water;
@@ -29,7 +29,9 @@ public class FloatingNewObject : MonoBehaviour
         float depth = water.SurfaceY + floatingArea.y / 10f - transform.position.y;
         if (depth <= 0)
             return;
-        float lift = -Physics.gravity.y * (1f + depth * stiffness) - body.velocity.y * damping;
+        // Deeper than two units counts as fully under water.
+        depth = Mathf.Min(depth, 2f);
+        float lift = -Physics.gravity.y + depth * stiffness - body.velocity.y * damping;
         body.AddForce(Vector3.up * lift * body.mass);
     }
 }

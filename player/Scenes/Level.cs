@@ -17,7 +17,7 @@ public class Level<M, B> where M : BaseSceneManager where B : BaseBoatController
         follow = cam.gameObject.AddComponent<CameraController>();
         follow.clampPosX = 0;
 
-        var waterGo = Kit.Obj("Water", null, 0, -1.5f);
+        var waterGo = Kit.Obj("WaterPlane", null, 0, -1.5f);
         water = waterGo.AddComponent<WaterTester>();
         var sea = Kit.Box(waterGo, 3000, 10, 20, true);
         sea.center = new Vector3(0, -5, 0);
@@ -55,9 +55,9 @@ public class Level<M, B> where M : BaseSceneManager where B : BaseBoatController
         manager.m_water = water;
         manager.start = Kit.Sprite("StartCover", null, 0, 0, -5).transform;
         manager.cubeWall = Kit.Box(Kit.Obj("CubeWall", null, -30), 2, 40, 20).transform;
-        manager.rightBtn = Kit.Sprite("RightButton", cam.transform, 8, -4, 5);
+        manager.rightBtn = Kit.Sprite("RightButton", null, 8, -4, -5);
         manager.rightBtn.color = new Color(1, 1, 1, 0);
-        var end = Kit.Obj("End", cam.transform, 0, 0, 5);
+        var end = Kit.Obj("End", null, 0, 0, -5);
         Kit.Sprite("EndOverlay", end.transform).color = new Color(0, 0, 0, 0);
         Kit.Sprite("EndMovie", end.transform).gameObject.AddComponent<Animator>();
         end.SetActive(false);

@@ -13,6 +13,7 @@ public static partial class Scenes
         Engine.Scenes["menu"] = Menu;
         Engine.Scenes["choose"] = Choose;
         Engine.Scenes["Scene1"] = Scene1;
+        Engine.Scenes["Scene2"] = Scene2;
         Engine.Scenes["Basics"] = Basics;
         Engine.Scenes["Sequences"] = Sequences;
     }

@@ -54,8 +54,11 @@ public class LPParticleGroupBox : MonoBehaviour
 public class LPSpawner : MonoBehaviour
 {
     public float spawnInterval = 0.05f;
+    public bool spawnOnStart;
     bool spawning;
     float next;
+
+    void Start() { spawning |= spawnOnStart; }
 
     public void StartSpawning() { spawning = true; }
     public void StopSpawning() { spawning = false; }

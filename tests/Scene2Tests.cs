@@ -1,0 +1,100 @@
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+/// <summary>Level 2: flying fish, turtles, the rail and the fire boss.</summary>
+public class Scene2Tests
+{
+    readonly ITestOutputHelper output;
+    public Scene2Tests(ITestOutputHelper output) { this.output = output; }
+
+    [Fact]
+    public void PlaysFromTheIntroToTheEndMovie()
+    {
+        World.Scene("Scene2");
+        World.Buy();
+        try
+        {
+            Host.Wait(0.5f);
+            Host.Tap(new Vector2(960, 540));
+            Host.Wait(3);
+            World.DriveTo(111);
+            Assert.True(World.Printed("Feiyu1_0: trigger Tiao"));
+            Assert.True(World.Printed("Feiyu: OnBoat = true"));
+            Assert.True(World.Printed("♪ waterfall_in"));
+            Host.Wait(5);
+            Assert.Equal(3, GameObject.Find("fires").transform.childCount);
+            Host.Down(new Vector2(1700, 800));
+            Host.Wait(4);
+            Host.Up();
+            Assert.Null(GameObject.Find("Fire"));
+            Host.Wait(3);
+            Assert.True(World.Printed("Fujielong: trigger Ganxie"));
+            Host.Wait(6);
+            Assert.True(World.Printed("analytics: End_Exp2"));
+            Assert.Equal("title", Engine.SceneName);
+        }
+        finally { Engine.Lines.ForEach(output.WriteLine); }
+    }
+
+    static Transform StartAt(float x)
+    {
+        World.Scene("Scene2");
+        World.Buy();
+        Host.Wait(0.5f);
+        Host.Tap(new Vector2(960, 540));
+        Host.Wait(3);
+        var boat = GameObject.Find("Boat").transform;
+        boat.position = new Vector3(x, -1, 0);
+        return boat;
+    }
+
+    [Fact]
+    public void SprayPutsOutOnlyTheFiresItReachesAndStopsWhenTheFingerLifts()
+    {
+        StartAt(108);
+        World.DriveTo(111, 5);
+        Host.Wait(5);
+        var far = Kit.Sprite("FarFire", GameObject.Find("fires").transform, 133, 7);
+        far.gameObject.AddComponent<FireRayCaster>();
+        var lp = Object.FindObjectOfType<LPManager>();
+        int lava = lp.ParticleCount;
+        Host.Down(new Vector2(1700, 800));
+        Host.Wait(3);
+        Assert.InRange(lp.ParticleCount, lava + 20, 1000);
+        Assert.Null(GameObject.Find("Fire"));
+        Assert.True(far);
+        Host.Up();
+        Assert.True(World.Printed("♪ spray_water_stop"));
+        Host.Wait(3.2f);
+        Assert.InRange(lp.ParticleCount, 0, lava + 5);
+        Assert.True(far);
+        Assert.False(World.Printed("Ganxie"));
+    }
+
+    [Fact]
+    public void RailSettingsApplyBetweenTheRailPositionsAndAreUndoneAfter()
+    {
+        var boat = StartAt(60);
+        var player = boat.GetComponent<Scene2Boat>();
+        Host.Wait(0.2f);
+        boat.position = new Vector3(66, -1, 0);
+        Host.Wait(0.2f);
+        Assert.True(GameObject.Find("Guidao").GetComponent<MeshCollider>().enabled);
+        boat.position = new Vector3(72, -1, 0);
+        Host.Wait(0.1f);
+        Assert.Equal(7.8f, player.moveSpeed);
+        Assert.Equal(0, player.exploreForce);
+        Assert.False(player.autoFixBoatRotate);
+        Assert.Null(GameObject.Find("WaveFX"));
+        boat.position = new Vector3(88, -1, 0);
+        Host.Wait(0.1f);
+        Assert.Equal(8, player.moveSpeed);
+        Assert.Equal(3, player.exploreForce);
+        Assert.Equal(1.5f, player.acceleration);
+        Host.Wait(1);
+        Assert.Equal(0.6f, player.acceleration);
+        Assert.True(player.autoFixBoatRotate);
+        Assert.NotNull(GameObject.Find("WaveFX"));
+    }
+}
