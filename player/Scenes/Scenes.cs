@@ -14,6 +14,7 @@ public static partial class Scenes
         Engine.Scenes["choose"] = Choose;
         Engine.Scenes["Scene1"] = Scene1;
         Engine.Scenes["Scene2"] = Scene2;
+        Engine.Scenes["Scene3"] = Scene3;
         Engine.Scenes["Basics"] = Basics;
         Engine.Scenes["Sequences"] = Sequences;
     }

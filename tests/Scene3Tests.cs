@@ -1,0 +1,111 @@
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+/// <summary>Level 3: the storm, the treasure box, the boat's two devices and the shark boss.</summary>
+public class Scene3Tests
+{
+    readonly ITestOutputHelper output;
+    public Scene3Tests(ITestOutputHelper output) { this.output = output; }
+
+    [Fact]
+    public void PlaysFromTheIntroToTheEndMovie()
+    {
+        World.Scene("Scene3");
+        World.Buy();
+        try
+        {
+            Host.Wait(0.5f);
+            Host.Tap(new Vector2(960, 540));
+            Host.Wait(3);
+            World.DriveTo(33);
+            Host.Wait(0.6f);
+            Assert.True(GameObject.Find("BoxFingerGuide"));
+            Host.Tap(Host.PointOf("Treasurebox"));
+            Host.Wait(2);
+            Assert.True(World.Printed("♪ open_wood_box"));
+            Assert.Equal(7, World.Count("♪ coin"));
+            World.DriveTo(301);
+            Assert.True(World.Printed("♪ scifi_power_up"));
+            Assert.True(World.Printed("♪ rain (loop)"));
+            Assert.True(World.Printed("♪ big_wave"));
+            Host.Wait(8);
+            for (int i = 0; i < 40 && Engine.SceneName == "Scene3"; i++)
+            {
+                Host.Tap(new Vector2(1100 + (i % 5) * 150, 700));
+                Host.Wait(1.6f);
+            }
+            Assert.True(World.Printed("Sanjiaolong: trigger Ganxie"));
+            Assert.Equal("title", Engine.SceneName);
+        }
+        finally { Engine.Lines.ForEach(output.WriteLine); }
+    }
+
+    static Transform StartAt(float x)
+    {
+        World.Scene("Scene3");
+        World.Buy();
+        Host.Wait(0.5f);
+        Host.Tap(new Vector2(960, 540));
+        Host.Wait(3);
+        var boat = GameObject.Find("Boat").transform;
+        boat.position = new Vector3(x, -1, 0);
+        return boat;
+    }
+
+    [Fact]
+    public void SecondStormTriggerDuringAStormChangesNothing()
+    {
+        var boat = StartAt(196);
+        World.DriveTo(201, 5);
+        Host.Wait(2);
+        Assert.Equal(1, World.Count("♪ rain_start"));
+        Assert.True(Object.FindObjectOfType<WaterTester>().createWater);
+        boat.position = new Vector3(276, -1, 0);
+        World.DriveTo(282, 5);
+        Host.Wait(1);
+        Assert.Equal(1, World.Count("♪ rain_start"));
+        Assert.Equal(1, World.Count("♪ big_wave"));
+        Assert.Equal(100, boat.GetComponent<Scene3Boat>().particleEmissionAmount);
+    }
+
+    [Fact]
+    public void SharkComesOnlyForAFishLessThanThreeUnitsAboveIt()
+    {
+        StartAt(296);
+        World.DriveTo(301, 5);
+        Host.Wait(8);
+        var shark = Object.FindObjectOfType<Scene3Manager>().shayus[0];
+        var prefab = Object.FindObjectOfType<Scene3Manager>().fishPrefab;
+        var high = Object.Instantiate(prefab, shark.transform.position + new Vector3(0, 4, 0), Quaternion.identity);
+        high.GetComponent<Scene3Fish>().MakeFloating();
+        Host.Wait(3);
+        Assert.Equal(-2.3f, shark.transform.position.y, 2);
+        var near = Object.Instantiate(prefab, shark.transform.position + new Vector3(0, 1, 0), Quaternion.identity);
+        near.GetComponent<Scene3Fish>().MakeFloating();
+        Host.Wait(6);
+        Assert.True(World.Printed("ShayuBody0: trigger Chi"));
+        Assert.False(near.activeSelf);
+        Assert.True(high.activeSelf);
+    }
+
+    [Fact]
+    public void DeviceSettingsComeBackWhenItSwitchesOff()
+    {
+        var boat = StartAt(66).GetComponent<Scene3Boat>();
+        World.DriveTo(68, 5);
+        Host.Wait(2);
+        var follow = Camera.main.GetComponent<CameraController>();
+        Assert.Equal(10.55f, boat.GetComponent<FloatingNewObject>().floatingArea.y);
+        Assert.Equal(0.67f, follow.clampPosY);
+        Assert.Equal(10, boat.moveSpeed);
+        Assert.Equal(-1, boat.accelerationDirection);
+        Host.Wait(9);
+        Assert.Equal(4.97f, boat.GetComponent<FloatingNewObject>().floatingArea.y);
+        Assert.Equal(0, follow.clampPosY);
+        Assert.Equal(8, boat.moveSpeed);
+        Assert.Equal(3, boat.exploreForce);
+        Assert.Equal(1, boat.accelerationDirection);
+        Assert.Equal(2.11f, boat.GetComponent<SphereCollider>().radius);
+    }
+}
