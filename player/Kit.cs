@@ -41,10 +41,11 @@ public static class Kit
         return c;
     }
 
-    /// <summary>A trigger box that a passing boat enters.</summary>
+    /// <summary>A trigger box that a passing boat enters; taps go through it.</summary>
     public static TriggerController Trigger(string name, Transform parent, float x, float y = 0, bool once = false)
     {
         var go = Obj(name, parent, x, y);
+        go.layer = LayerMask.NameToLayer("Ignore Raycast");
         Box(go, 1, 20, 10, true);
         var t = go.AddComponent<TriggerController>();
         t.onlyActiveOne = once;

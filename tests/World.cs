@@ -31,8 +31,13 @@ static class World
     public static void DriveTo(float x, float seconds = 60)
     {
         var boat = GameObject.Find("Boat").transform;
+        DriveUntil(() => boat.position.x >= x, seconds);
+    }
+
+    public static void DriveUntil(System.Func<bool> done, float seconds = 60)
+    {
         Host.Down(new Vector2(1900, 540));
-        for (float t = 0; t < seconds && boat.position.x < x; t += 0.1f) Host.Wait(0.1f);
+        for (float t = 0; t < seconds && !done(); t += 0.1f) Host.Wait(0.1f);
         Host.Up();
     }
 

@@ -18,6 +18,7 @@ public class Level<M, B> where M : BaseSceneManager where B : BaseBoatController
         follow.clampPosX = 0;
 
         var waterGo = Kit.Obj("WaterPlane", null, 0, -1.5f);
+        waterGo.layer = LayerMask.NameToLayer("Ignore Raycast");
         water = waterGo.AddComponent<WaterTester>();
         var sea = Kit.Box(waterGo, 3000, 10, 20, true);
         sea.center = new Vector3(0, -5, 0);

@@ -15,6 +15,7 @@ public static partial class Scenes
         Engine.Scenes["Scene1"] = Scene1;
         Engine.Scenes["Scene2"] = Scene2;
         Engine.Scenes["Scene3"] = Scene3;
+        Engine.Scenes["Scene4"] = Scene4;
         Engine.Scenes["Basics"] = Basics;
         Engine.Scenes["Sequences"] = Sequences;
     }

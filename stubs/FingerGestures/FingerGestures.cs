@@ -43,7 +43,7 @@ public static class FingerGestures
         if (Physics.Raycast(ray, out RaycastHit hit)) data.Hit3D = hit;
         else
         {
-            var flat = Physics.Cast(ray.origin, ray.direction, float.PositiveInfinity, Physics.AllLayers, true);
+            var flat = Physics.Cast(ray.origin, ray.direction, float.PositiveInfinity, Physics.DefaultRaycastLayers, true);
             if (flat.Count > 0) data.Hit3D = flat[0];
         }
         return data;

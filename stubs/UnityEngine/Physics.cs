@@ -206,6 +206,8 @@ namespace UnityEngine
     {
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
         public const int AllLayers = -1;
+        /// <summary>Every layer but Ignore Raycast, the rays' default as in Unity.</summary>
+        public const int DefaultRaycastLayers = ~4;
         internal static HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
 
         internal static List<Collider> Active() =>
@@ -348,14 +350,14 @@ namespace UnityEngine
             return hits.OrderBy(h => h.distance).ToList();
         }
 
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = AllLayers)
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             var hits = Cast(ray.origin, ray.direction, maxDistance, layerMask, false);
             hitInfo = hits.FirstOrDefault();
             return hits.Count > 0;
         }
 
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = AllLayers) =>
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
             Cast(origin, direction, maxDistance, layerMask, false).ToArray();
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
@@ -367,7 +369,7 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = Physics.AllLayers)
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = Physics.DefaultRaycastLayers)
         {
             var h = Physics.Cast(new Vector3(origin.x, origin.y, 0), direction, distance, layerMask, true).FirstOrDefault();
             return new RaycastHit2D { collider = h.collider as Collider2D, point = h.point, distance = h.distance };
