@@ -16,6 +16,7 @@ public static partial class Scenes
         Engine.Scenes["Scene2"] = Scene2;
         Engine.Scenes["Scene3"] = Scene3;
         Engine.Scenes["Scene4"] = Scene4;
+        Engine.Scenes["Scene5"] = Scene5;
         Engine.Scenes["Basics"] = Basics;
         Engine.Scenes["Sequences"] = Sequences;
     }

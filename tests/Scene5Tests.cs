@@ -1,0 +1,97 @@
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+/// <summary>Level 5: sucker fish, storm, the rail and blowing the fog away.</summary>
+public class Scene5Tests
+{
+    readonly ITestOutputHelper output;
+    public Scene5Tests(ITestOutputHelper output) { this.output = output; }
+
+    static Vector2 Screen(float x, float y) => Camera.main.WorldToScreenPoint(new Vector3(x, y, 0));
+
+    [Fact]
+    public void PlaysFromTheIntroToTheEndMovie()
+    {
+        World.Scene("Scene5");
+        World.Buy();
+        try
+        {
+            Host.Wait(0.5f);
+            Host.Tap(new Vector2(960, 540));
+            Host.Wait(3);
+                World.DriveUntil(() => World.Printed("Xipanyu0: trigger Xi"), 20);
+            Assert.True(World.Printed("Xipanyu1: trigger Xi"));
+            Host.Wait(3.5f);
+            Host.Tap(Host.PointOf("Xipanyu0"));
+            Assert.True(World.Printed("Xipanyu0: trigger Diaoluo"));
+            World.DriveTo(296);
+            Assert.True(World.Printed("♪ rain_stop"));
+            Assert.True(World.Printed("♪ waterfall_in"));
+            Host.Wait(8);
+            Host.Down(Screen(316.5f, 4.2f));
+            Host.Wait(4);
+            Host.Up();
+            Assert.True(World.Printed("♪ fan (loop)"));
+            Host.Wait(8);
+            Assert.True(World.Printed("Jialong: trigger Ganxie"));
+            Host.Wait(6);
+            Assert.True(World.Printed("analytics: End_Exp5"));
+            Assert.Equal("title", Engine.SceneName);
+        }
+        finally { Engine.Lines.ForEach(output.WriteLine); }
+    }
+
+    static Scene5Manager StartAt(float x)
+    {
+        World.Scene("Scene5");
+        World.Buy();
+        Host.Wait(0.5f);
+        Host.Tap(new Vector2(960, 540));
+        Host.Wait(3);
+        GameObject.Find("Boat").transform.position = new Vector3(x, -1, 0);
+        // The camera catches up with the boat before a finger steers by its place on the screen.
+        Host.Wait(1);
+        return Object.FindObjectOfType<Scene5Manager>();
+    }
+
+    [Fact]
+    public void FanBlowsOneFogPerIntervalAndStopsWhenTheFingerLifts()
+    {
+        var m = StartAt(292);
+        World.DriveTo(296, 5);
+        Host.Wait(8);
+        var boat = m.playerTransform.GetComponent<Scene5Boat>();
+        Host.Down(Screen(316.5f, 4.2f));
+        Assert.True(boat.line1.gameObject.activeSelf);
+        Assert.Equal(13, m.bossFog.childCount);
+        Host.Wait(0.8f);
+        Assert.Equal(13, m.bossFog.childCount);
+        Host.Wait(0.3f);
+        Assert.Equal(12, m.bossFog.childCount);
+        Host.Up();
+        Assert.True(World.Printed("♪ fan_stop"));
+        Assert.False(boat.line1.gameObject.activeSelf);
+        Host.Wait(3);
+        Assert.Equal(12, m.bossFog.childCount);
+    }
+
+    [Fact]
+    public void TappedSuckerFishGivesBackExactlyWhatItTook()
+    {
+        var m = StartAt(36);
+        var boat = m.playerTransform.GetComponent<Scene5Boat>();
+        float speed = boat.moveSpeed, acceleration = boat.acceleration;
+        World.DriveUntil(() => World.Printed("Xipanyu0: trigger Xi") && World.Printed("Xipanyu1: trigger Xi"), 20);
+        Host.Wait(1);
+        Assert.Equal(speed - 1, boat.moveSpeed, 3);
+        Assert.Equal(acceleration - 0.1f, boat.acceleration, 3);
+        Host.Wait(2.5f);
+        Host.Tap(Host.PointOf("Xipanyu0"));
+        Host.Tap(Host.PointOf("Xipanyu1"));
+        Assert.Equal(speed, boat.moveSpeed, 3);
+        Assert.Equal(acceleration, boat.acceleration, 3);
+        Host.Wait(20);
+        Assert.Equal(speed, boat.moveSpeed, 3);
+    }
+}
