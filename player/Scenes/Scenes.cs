@@ -17,6 +17,7 @@ public static partial class Scenes
         Engine.Scenes["Scene3"] = Scene3;
         Engine.Scenes["Scene4"] = Scene4;
         Engine.Scenes["Scene5"] = Scene5;
+        Engine.Scenes["Scene6"] = Scene6;
         Engine.Scenes["Basics"] = Basics;
         Engine.Scenes["Sequences"] = Sequences;
     }
