@@ -48,17 +48,6 @@ public class Scene1Tests
     }
 
     /// <summary>Skips the intro and puts the boat at x, as if driven there.</summary>
-    static Scene1Manager StartAt(float x)
-    {
-        World.Scene("Scene1");
-        World.Buy();
-        Host.Wait(0.5f);
-        Host.Tap(new Vector2(960, 540));
-        Host.Wait(3);
-        GameObject.Find("Boat").transform.position = new Vector3(x, -1, 0);
-        return Object.FindObjectOfType<Scene1Manager>();
-    }
-
     [Fact]
     public void GateStopsTheSteeringThreeSecondsInUntilTheUnlockIsBought()
     {
@@ -84,7 +73,7 @@ public class Scene1Tests
     [Fact]
     public void TouchLeftOfTheBoatSteersItLeft()
     {
-        StartAt(100);
+        World.StartAt<Scene1Manager>("Scene1", 100);
         var boat = Object.FindObjectOfType<Scene1Boat>();
         Host.Wait(1);
         float speed = boat.Speed;
@@ -98,7 +87,7 @@ public class Scene1Tests
     [Fact]
     public void SeaweedCountFallsOnlyForTheSwipedWeed()
     {
-        var m = StartAt(195);
+        var m = World.StartAt<Scene1Manager>("Scene1", 195);
         World.DriveTo(198, 5);
         Host.Wait(2);
         Host.Down(Screen(213, 3));
@@ -118,7 +107,7 @@ public class Scene1Tests
     [Fact]
     public void OctopusTapCountsOnlyFourSecondsIntoTheBoss()
     {
-        StartAt(275);
+        World.StartAt<Scene1Manager>("Scene1", 275);
         World.DriveTo(281, 5);
         Host.Wait(2);
         Host.Tap(Host.PointOf("BossZhangyu"));

@@ -11,13 +11,9 @@ public class Scene2Tests
     [Fact]
     public void PlaysFromTheIntroToTheEndMovie()
     {
-        World.Scene("Scene2");
-        World.Buy();
+        World.Play("Scene2");
         try
         {
-            Host.Wait(0.5f);
-            Host.Tap(new Vector2(960, 540));
-            Host.Wait(3);
             World.DriveTo(111);
             Assert.True(World.Printed("Feiyu1_0: trigger Tiao"));
             Assert.True(World.Printed("Feiyu: OnBoat = true"));
@@ -37,22 +33,10 @@ public class Scene2Tests
         finally { Engine.Lines.ForEach(output.WriteLine); }
     }
 
-    static Transform StartAt(float x)
-    {
-        World.Scene("Scene2");
-        World.Buy();
-        Host.Wait(0.5f);
-        Host.Tap(new Vector2(960, 540));
-        Host.Wait(3);
-        var boat = GameObject.Find("Boat").transform;
-        boat.position = new Vector3(x, -1, 0);
-        return boat;
-    }
-
     [Fact]
     public void SprayPutsOutOnlyTheFiresItReachesAndStopsWhenTheFingerLifts()
     {
-        StartAt(108);
+        World.StartAt<Scene2Boat>("Scene2", 108);
         World.DriveTo(111, 5);
         Host.Wait(5);
         var far = Kit.Sprite("FarFire", GameObject.Find("fires").transform, 133, 7);
@@ -75,7 +59,7 @@ public class Scene2Tests
     [Fact]
     public void RailSettingsApplyBetweenTheRailPositionsAndAreUndoneAfter()
     {
-        var boat = StartAt(60);
+        var boat = World.StartAt<Scene2Boat>("Scene2", 60).transform;
         var player = boat.GetComponent<Scene2Boat>();
         Host.Wait(0.2f);
         boat.position = new Vector3(66, -1, 0);

@@ -11,13 +11,9 @@ public class Scene3Tests
     [Fact]
     public void PlaysFromTheIntroToTheEndMovie()
     {
-        World.Scene("Scene3");
-        World.Buy();
+        World.Play("Scene3");
         try
         {
-            Host.Wait(0.5f);
-            Host.Tap(new Vector2(960, 540));
-            Host.Wait(3);
             World.DriveTo(33);
             Host.Wait(0.6f);
             Assert.True(GameObject.Find("BoxFingerGuide"));
@@ -41,29 +37,18 @@ public class Scene3Tests
         finally { Engine.Lines.ForEach(output.WriteLine); }
     }
 
-    static Transform StartAt(float x)
-    {
-        World.Scene("Scene3");
-        World.Buy();
-        Host.Wait(0.5f);
-        Host.Tap(new Vector2(960, 540));
-        Host.Wait(3);
-        var boat = GameObject.Find("Boat").transform;
-        boat.position = new Vector3(x, -1, 0);
-        return boat;
-    }
-
     [Fact]
     public void SecondStormTriggerDuringAStormChangesNothing()
     {
-        var boat = StartAt(196);
-        World.DriveTo(201, 5);
-        Host.Wait(2);
+        var boat = World.StartAt<Scene3Boat>("Scene3", 196).transform;
+        World.DriveTo(226, 5);
         Assert.Equal(1, World.Count("♪ rain_start"));
+        Assert.Equal(1, World.Count("♪ big_wave"));
         Assert.True(Object.FindObjectOfType<WaterTester>().createWater);
         boat.position = new Vector3(276, -1, 0);
-        World.DriveTo(282, 5);
         Host.Wait(1);
+        World.DriveTo(282, 5);
+        Host.Wait(0.2f);
         Assert.Equal(1, World.Count("♪ rain_start"));
         Assert.Equal(1, World.Count("♪ big_wave"));
         Assert.Equal(100, boat.GetComponent<Scene3Boat>().particleEmissionAmount);
@@ -72,7 +57,7 @@ public class Scene3Tests
     [Fact]
     public void SharkComesOnlyForAFishLessThanThreeUnitsAboveIt()
     {
-        StartAt(296);
+        World.StartAt<Scene3Boat>("Scene3", 296);
         World.DriveTo(301, 5);
         Host.Wait(8);
         var shark = Object.FindObjectOfType<Scene3Manager>().shayus[0];
@@ -92,7 +77,7 @@ public class Scene3Tests
     [Fact]
     public void DeviceSettingsComeBackWhenItSwitchesOff()
     {
-        var boat = StartAt(66).GetComponent<Scene3Boat>();
+        var boat = World.StartAt<Scene3Boat>("Scene3", 66).transform.GetComponent<Scene3Boat>();
         World.DriveTo(68, 5);
         Host.Wait(2);
         var follow = Camera.main.GetComponent<CameraController>();

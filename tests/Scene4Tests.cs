@@ -22,13 +22,9 @@ public class Scene4Tests
     [Fact]
     public void PlaysFromTheIntroToTheEndMovie()
     {
-        World.Scene("Scene4");
-        World.Buy();
+        World.Play("Scene4");
         try
         {
-            Host.Wait(0.5f);
-            Host.Tap(new Vector2(960, 540));
-            Host.Wait(3);
             World.DriveUntil(() => World.Printed("♪ fish_yell_1"), 15);
             Assert.True(World.Printed("♪ fish_yell_1"));
             Assert.False(Object.FindObjectOfType<UserInput>().getHorizontalInput);
@@ -55,20 +51,9 @@ public class Scene4Tests
         finally { Engine.Lines.ForEach(output.WriteLine); }
     }
 
-    static Scene4Manager StartAt(float x)
-    {
-        World.Scene("Scene4");
-        World.Buy();
-        Host.Wait(0.5f);
-        Host.Tap(new Vector2(960, 540));
-        Host.Wait(3);
-        GameObject.Find("Boat").transform.position = new Vector3(x, -1, 0);
-        return Object.FindObjectOfType<Scene4Manager>();
-    }
-
     static Scene4Manager AtTheFloats()
     {
-        var m = StartAt(292);
+        var m = World.StartAt<Scene4Manager>("Scene4", 292);
         World.DriveTo(296, 5);
         Host.Wait(8);
         return m;
@@ -104,7 +89,7 @@ public class Scene4Tests
     [Fact]
     public void NightTriggerTwiceRunsOneFade()
     {
-        var m = StartAt(146);
+        var m = World.StartAt<Scene4Manager>("Scene4", 146);
         World.DriveTo(152, 5);
         Host.Wait(1.5f);
         Assert.Equal(1, m.BG2.color.a, 3);

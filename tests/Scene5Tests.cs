@@ -13,13 +13,9 @@ public class Scene5Tests
     [Fact]
     public void PlaysFromTheIntroToTheEndMovie()
     {
-        World.Scene("Scene5");
-        World.Buy();
+        World.Play("Scene5");
         try
         {
-            Host.Wait(0.5f);
-            Host.Tap(new Vector2(960, 540));
-            Host.Wait(3);
                 World.DriveUntil(() => World.Printed("Xipanyu0: trigger Xi"), 20);
             Assert.True(World.Printed("Xipanyu1: trigger Xi"));
             Host.Wait(3.5f);
@@ -42,23 +38,10 @@ public class Scene5Tests
         finally { Engine.Lines.ForEach(output.WriteLine); }
     }
 
-    static Scene5Manager StartAt(float x)
-    {
-        World.Scene("Scene5");
-        World.Buy();
-        Host.Wait(0.5f);
-        Host.Tap(new Vector2(960, 540));
-        Host.Wait(3);
-        GameObject.Find("Boat").transform.position = new Vector3(x, -1, 0);
-        // The camera catches up with the boat before a finger steers by its place on the screen.
-        Host.Wait(1);
-        return Object.FindObjectOfType<Scene5Manager>();
-    }
-
     [Fact]
     public void FanBlowsOneFogPerIntervalAndStopsWhenTheFingerLifts()
     {
-        var m = StartAt(292);
+        var m = World.StartAt<Scene5Manager>("Scene5", 292);
         World.DriveTo(296, 5);
         Host.Wait(8);
         var boat = m.playerTransform.GetComponent<Scene5Boat>();
@@ -79,7 +62,7 @@ public class Scene5Tests
     [Fact]
     public void TappedSuckerFishGivesBackExactlyWhatItTook()
     {
-        var m = StartAt(36);
+        var m = World.StartAt<Scene5Manager>("Scene5", 36);
         var boat = m.playerTransform.GetComponent<Scene5Boat>();
         float speed = boat.moveSpeed, acceleration = boat.acceleration;
         World.DriveUntil(() => World.Printed("Xipanyu0: trigger Xi") && World.Printed("Xipanyu1: trigger Xi"), 20);

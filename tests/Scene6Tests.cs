@@ -28,13 +28,9 @@ public class Scene6Tests
     [Fact]
     public void PlaysFromTheIntroToTheEndMovie()
     {
-        World.Scene("Scene6");
-        World.Buy();
+        World.Play("Scene6");
         try
         {
-            Host.Wait(0.5f);
-            Host.Tap(new Vector2(960, 540));
-            Host.Wait(3);
             World.DriveTo(61);
             Host.Wait(3);
             for (int i = 0; i < 3; i++) { Host.Tap(Host.PointOf("Zhangyu")); Host.Wait(0.6f); }
@@ -54,21 +50,9 @@ public class Scene6Tests
         finally { Engine.Lines.ForEach(output.WriteLine); }
     }
 
-    static Scene6Manager StartAt(float x)
-    {
-        World.Scene("Scene6");
-        World.Buy();
-        Host.Wait(0.5f);
-        Host.Tap(new Vector2(960, 540));
-        Host.Wait(3);
-        GameObject.Find("Boat").transform.position = new Vector3(x, -1, 0);
-        Host.Wait(1);
-        return Object.FindObjectOfType<Scene6Manager>();
-    }
-
     static Scene6Manager AtTheShip()
     {
-        var m = StartAt(291);
+        var m = World.StartAt<Scene6Manager>("Scene6", 291);
         World.DriveTo(296, 5);
         Host.Wait(9);
         return m;
@@ -77,7 +61,7 @@ public class Scene6Tests
     [Fact]
     public void OctopusIgnoresAFourthTapAfterItEscaped()
     {
-        var m = StartAt(56);
+        var m = World.StartAt<Scene6Manager>("Scene6", 56);
         World.DriveTo(61, 5);
         Host.Wait(3);
         for (int i = 0; i < 4; i++) { Host.Tap(Host.PointOf("Zhangyu")); Host.Wait(0.6f); }

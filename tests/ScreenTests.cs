@@ -74,7 +74,6 @@ public class ScreenTests
     public void ChooserLoadsTheTappedLevelOnceThroughItsMessage()
     {
         World.Scene("choose");
-        Engine.Scenes.TryAdd("Scene2", () => { });
         Assert.True(World.Printed("♪ background (loop)"));
         Host.Tap(Host.PointOf("Scene2"));
         Host.Tap(Host.PointOf("Scene2"));

@@ -41,5 +41,27 @@ static class World
         Host.Up();
     }
 
+    /// <summary>Starts a level with the unlock bought and skips its intro with a tap.</summary>
+    public static void Play(string scene)
+    {
+        Scene(scene);
+        Buy();
+        Host.Wait(0.5f);
+        Host.Tap(new Vector2(960, 540));
+        Host.Wait(3);
+    }
+
+    /// <summary>
+    /// Plays a level with the boat put at x, as if driven there; the camera catches up with it
+    /// before a finger steers by the boat's place on the screen.
+    /// </summary>
+    public static M StartAt<M>(string scene, float x) where M : Object
+    {
+        Play(scene);
+        GameObject.Find("Boat").transform.position = new Vector3(x, -1, 0);
+        Host.Wait(1);
+        return Object.FindObjectOfType<M>();
+    }
+
     public static void Buy() => Store.Billing.TestPurchase(MgrUnlock.UnlockProduct);
 }
