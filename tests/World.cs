@@ -8,17 +8,24 @@ static class World
 {
     public static void Scene(string name)
     {
-        Engine.Output = null;
+        Fresh();
         Host.Start(name);
     }
 
     public static void Empty()
     {
-        Engine.Output = null;
+        Fresh();
         Engine.Reset();
         Scenes.Register();
         Engine.Scenes["empty"] = () => { };
         Engine.LoadNow("empty");
+    }
+
+    /// <summary>The game's static input values start at rest, as in a new process.</summary>
+    static void Fresh()
+    {
+        Engine.Output = null;
+        UserInput.horizontalFactor = UserInput.clampFactor = GetUserInput.horizontalFactor = 0;
     }
 
     public static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.01f) =>
