@@ -110,7 +110,7 @@ namespace UnityEngine
         public Body body => GetComponentInParent<Body>();
         public Rigidbody attachedRigidbody => body as Rigidbody;
         public Bounds bounds => World.Box;
-        internal Vector3 Scale => Vector3.Scale(transform.lossyScale, Vector3.one);
+        internal Vector3 Scale => transform.lossyScale;
         internal static Vector3 Abs(Vector3 v) => new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z));
     }
 
@@ -235,13 +235,13 @@ namespace UnityEngine
                 }
             foreach (var pair in now)
                 Send(pair, contacts.Contains(pair) ? "Stay" : "Enter");
+            // A pair whose collider went away or was switched off ends without a message.
             foreach (var pair in contacts.Where(p => !now.Contains(p)).ToList())
-                if (p(pair)) Send(pair, "Exit");
+                if (Alive(pair.Item1) && Alive(pair.Item2)) Send(pair, "Exit");
             contacts = now;
-
-            static bool p((Collider a, Collider b) pair) => pair.a && pair.b && pair.a.enabled && pair.b.enabled &&
-                pair.a.gameObject.activeInHierarchy && pair.b.gameObject.activeInHierarchy;
         }
+
+        static bool Alive(Collider c) => c && c.enabled && c.gameObject.activeInHierarchy;
 
         /// <summary>Moves the dynamic body (or both, half each) out along the push that separates a from b.</summary>
         static void Separate(Body ba, Body bb, Vector3 push)
