@@ -87,9 +87,7 @@ public class Scene1Tests
     [Fact]
     public void SeaweedCountFallsOnlyForTheSwipedWeed()
     {
-        var m = World.StartAt<Scene1Manager>("Scene1", 195);
-        World.DriveTo(198, 5);
-        Host.Wait(2);
+        var m = World.DriveFrom<Scene1Manager>("Scene1", 195, 198, 2);
         Host.Down(Screen(213, 3));
         Host.Move(Screen(216, 3));
         Host.Up();
@@ -107,9 +105,7 @@ public class Scene1Tests
     [Fact]
     public void OctopusTapCountsOnlyFourSecondsIntoTheBoss()
     {
-        World.StartAt<Scene1Manager>("Scene1", 275);
-        World.DriveTo(281, 5);
-        Host.Wait(2);
+        World.DriveFrom<Scene1Manager>("Scene1", 275, 281, 2);
         Host.Tap(Host.PointOf("BossZhangyu"));
         Host.Wait(2);
         Assert.Equal(3, ZhangyuInstance._instance.maxHitNum);

@@ -36,9 +36,7 @@ public class Scene2Tests
     [Fact]
     public void SprayPutsOutOnlyTheFiresItReachesAndStopsWhenTheFingerLifts()
     {
-        World.StartAt<Scene2Boat>("Scene2", 108);
-        World.DriveTo(111, 5);
-        Host.Wait(5);
+        World.DriveFrom<Scene2Boat>("Scene2", 108, 111, 5);
         var far = Kit.Sprite("FarFire", GameObject.Find("fires").transform, 133, 7);
         far.gameObject.AddComponent<FireRayCaster>();
         var lp = Object.FindObjectOfType<LPManager>();

@@ -57,9 +57,7 @@ public class Scene3Tests
     [Fact]
     public void SharkComesOnlyForAFishLessThanThreeUnitsAboveIt()
     {
-        World.StartAt<Scene3Boat>("Scene3", 296);
-        World.DriveTo(301, 5);
-        Host.Wait(8);
+        World.DriveFrom<Scene3Boat>("Scene3", 296, 301, 8);
         var shark = Object.FindObjectOfType<Scene3Manager>().shayus[0];
         var prefab = Object.FindObjectOfType<Scene3Manager>().fishPrefab;
         var high = Object.Instantiate(prefab, shark.transform.position + new Vector3(0, 4, 0), Quaternion.identity);

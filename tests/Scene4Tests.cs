@@ -51,13 +51,7 @@ public class Scene4Tests
         finally { Engine.Lines.ForEach(output.WriteLine); }
     }
 
-    static Scene4Manager AtTheFloats()
-    {
-        var m = World.StartAt<Scene4Manager>("Scene4", 292);
-        World.DriveTo(296, 5);
-        Host.Wait(8);
-        return m;
-    }
+    static Scene4Manager AtTheFloats() => World.DriveFrom<Scene4Manager>("Scene4", 292, 296, 8);
 
     [Fact]
     public void SecondFloatIgnoresTapsUntilTheFirstRescueIsOver()
@@ -89,9 +83,7 @@ public class Scene4Tests
     [Fact]
     public void NightTriggerTwiceRunsOneFade()
     {
-        var m = World.StartAt<Scene4Manager>("Scene4", 146);
-        World.DriveTo(152, 5);
-        Host.Wait(1.5f);
+        var m = World.DriveFrom<Scene4Manager>("Scene4", 146, 152, 1.5f);
         Assert.Equal(1, m.BG2.color.a, 3);
         m.BG2.color = new Color(1, 1, 1, 0.5f);
         m.playerTransform.position = new Vector3(146, -1, 0);

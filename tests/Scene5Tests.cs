@@ -41,9 +41,7 @@ public class Scene5Tests
     [Fact]
     public void FanBlowsOneFogPerIntervalAndStopsWhenTheFingerLifts()
     {
-        var m = World.StartAt<Scene5Manager>("Scene5", 292);
-        World.DriveTo(296, 5);
-        Host.Wait(8);
+        var m = World.DriveFrom<Scene5Manager>("Scene5", 292, 296, 8);
         var boat = m.playerTransform.GetComponent<Scene5Boat>();
         Host.Down(Screen(316.5f, 4.2f));
         Assert.True(boat.line1.gameObject.activeSelf);

@@ -50,20 +50,12 @@ public class Scene6Tests
         finally { Engine.Lines.ForEach(output.WriteLine); }
     }
 
-    static Scene6Manager AtTheShip()
-    {
-        var m = World.StartAt<Scene6Manager>("Scene6", 291);
-        World.DriveTo(296, 5);
-        Host.Wait(9);
-        return m;
-    }
+    static Scene6Manager AtTheShip() => World.DriveFrom<Scene6Manager>("Scene6", 291, 296, 9);
 
     [Fact]
     public void OctopusIgnoresAFourthTapAfterItEscaped()
     {
-        var m = World.StartAt<Scene6Manager>("Scene6", 56);
-        World.DriveTo(61, 5);
-        Host.Wait(3);
+        var m = World.DriveFrom<Scene6Manager>("Scene6", 56, 61, 3);
         for (int i = 0; i < 4; i++) { Host.Tap(Host.PointOf("Zhangyu")); Host.Wait(0.6f); }
         Assert.Equal(3, Engine.Lines.FindAll(l => l.Contains("♪ hit_octopus_")).Count);
         Assert.Equal(1, World.Count("♪ escape"));

@@ -70,5 +70,14 @@ static class World
         return Object.FindObjectOfType<M>();
     }
 
+    /// <summary>Plays a level from x, drives the boat past the trigger at passX and waits there.</summary>
+    public static M DriveFrom<M>(string scene, float x, float passX, float seconds) where M : Object
+    {
+        var found = StartAt<M>(scene, x);
+        DriveTo(passX, 5);
+        Host.Wait(seconds);
+        return found;
+    }
+
     public static void Buy() => Store.Billing.TestPurchase(MgrUnlock.UnlockProduct);
 }
