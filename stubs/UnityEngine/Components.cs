@@ -47,7 +47,6 @@ namespace UnityEngine
             set => System.Array.Resize(ref points, value);
         }
         public void SetPosition(int index, Vector3 p) => points[index] = p;
-        public Vector3 GetPosition(int index) => points[index];
         public void SetPositions(Vector3[] ps) { for (int i = 0; i < ps.Length && i < points.Length; i++) points[i] = ps[i]; }
     }
 

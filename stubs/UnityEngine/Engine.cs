@@ -31,8 +31,8 @@ namespace UnityEngine
         public static Action<string> Output = Console.WriteLine;
         public static string SceneName { get; private set; }
 
-        /// <summary>Hooks of the other stand-ins: input before Update, tweens after it, physics each step.</summary>
-        public static event Action BeforeUpdate, AfterUpdate, PhysicsStep, EndOfFrame, OnReset;
+        /// <summary>Hooks of the other stand-ins: input before Update, tweens after it.</summary>
+        public static event Action BeforeUpdate, AfterUpdate, EndOfFrame, OnReset;
 
         /// <summary>The scene object of that name, active or not.</summary>
         public static GameObject FindAny(string name) => objects.FirstOrDefault(g => g.name == name);
@@ -215,7 +215,6 @@ namespace UnityEngine
                 inFixed = true;
                 Phase("FixedUpdate");
                 Physics.Step();
-                PhysicsStep?.Invoke();
                 ResumeWhere(c => c.wait == Coroutine.Wait.Fixed && c.frame < fixedSteps);
                 inFixed = false;
             }

@@ -16,7 +16,7 @@ namespace UnityEngine
 
     public class Coroutine : YieldInstruction
     {
-        internal enum Wait { Frame, Seconds, Fixed, EndOfFrame, Other, Done }
+        internal enum Wait { Frame, Seconds, Fixed, EndOfFrame, Other }
         internal MonoBehaviour owner;
         internal IEnumerator routine;
         internal string methodName;
