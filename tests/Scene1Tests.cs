@@ -21,6 +21,9 @@ public class Scene1Tests
             Host.Tap(new Vector2(960, 540));
             Assert.True(World.Printed("♪ background (loop)"));
             Host.Wait(3);
+            World.DriveTo(120);
+            var bird = GameObject.Find("BoatBird0").transform;
+            Assert.InRange(bird.position.x - GameObject.Find("Boat").transform.position.x, -3, 3);
             World.DriveTo(198);
             Host.Wait(2);
             var boat = GameObject.Find("Boat").transform;
@@ -85,9 +88,10 @@ public class Scene1Tests
     }
 
     [Fact]
-    public void SeaweedCountFallsOnlyForTheSwipedWeed()
+    public void SeaweedCountFallsOnlyForTheSwipedWeedAndTheCutWeedLetsTheBoatPass()
     {
         var m = World.DriveFrom<Scene1Manager>("Scene1", 195, 198, 2);
+        World.GuideAt("FingerGuideSlide", "Weed1");
         Host.Down(Screen(213, 3));
         Host.Move(Screen(216, 3));
         Host.Up();
@@ -100,6 +104,13 @@ public class Scene1Tests
         Assert.Null(GameObject.Find("Weed0/Cut2"));
         Assert.NotNull(GameObject.Find("Weed1/Cut2"));
         Assert.False(Object.FindObjectOfType<UserInput>().getHorizontalInput);
+        Host.Down(Screen(208, 1.5f));
+        Host.Move(Screen(208, -2));
+        Host.Up();
+        Assert.Equal(-1, m.maweizaoNumber);
+        Host.Wait(0.5f);
+        World.DriveTo(230, 10);
+        Assert.True(m.playerTransform.position.x > 215);
     }
 
     [Fact]

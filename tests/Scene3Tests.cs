@@ -16,7 +16,7 @@ public class Scene3Tests
         {
             World.DriveTo(33);
             Host.Wait(0.6f);
-            Assert.True(GameObject.Find("BoxFingerGuide"));
+            World.GuideAt("BoxFingerGuide", "Treasurebox");
             Host.Tap(Host.PointOf("Treasurebox"));
             Host.Wait(2);
             Assert.True(World.Printed("♪ open_wood_box"));

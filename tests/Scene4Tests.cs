@@ -29,6 +29,7 @@ public class Scene4Tests
             Assert.True(World.Printed("♪ fish_yell_1"));
             Assert.False(Object.FindObjectOfType<UserInput>().getHorizontalInput);
             Host.Wait(2.5f);
+            World.GuideAt("YulongFingerGuide", "Yulong");
             Host.Tap(Host.PointOf("Yulong"));
             Host.Wait(1.5f);
             Assert.True(World.Printed("Yulong: trigger Fangxia"));

@@ -25,6 +25,7 @@ public class Scene5Tests
             Assert.True(World.Printed("♪ rain_stop"));
             Assert.True(World.Printed("♪ waterfall_in"));
             Host.Wait(8);
+            World.GuideAt("FingerGuideClick", "BossFog3");
             Host.Down(Screen(316.5f, 4.2f));
             Host.Wait(4);
             Host.Up();

@@ -33,6 +33,7 @@ public class Scene6Tests
         {
             World.DriveTo(61);
             Host.Wait(3);
+            World.GuideAt("FingerGuideClickZhangyu", "Zhangyu");
             for (int i = 0; i < 3; i++) { Host.Tap(Host.PointOf("Zhangyu")); Host.Wait(0.6f); }
             Assert.True(World.Printed("Zhangyu: trigger Hit3"));
             World.DriveTo(296);
@@ -43,7 +44,9 @@ public class Scene6Tests
             Host.Wait(2.5f);
             for (int i = 0; i < 3 && !World.Printed("Zhongtoulong: trigger Ganxie"); i++) { Pull(); Host.Wait(1); }
             Assert.True(World.Printed("Zhongtoulong: trigger Ganxie"));
-            Host.Wait(8);
+            Host.Wait(1);
+            Assert.InRange(GameObject.Find("kaochachuan").transform.position.y, -2, 0);
+            Host.Wait(7);
             Assert.True(World.Printed("analytics: End_Exp6"));
             Assert.Equal("title", Engine.SceneName);
         }

@@ -31,6 +31,16 @@ static class World
     public static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.01f) =>
         Assert.True((expected - actual).magnitude <= tolerance, $"expected {expected}, got {actual}");
 
+    /// <summary>The finger guide is shown on the screen where the target is.</summary>
+    public static void GuideAt(string guide, string target, float pixels = 120)
+    {
+        var shown = GameObject.Find(guide);
+        Assert.NotNull(shown);
+        Vector2 at = Camera.main.WorldToScreenPoint(shown.transform.position);
+        Assert.True(at.x > 0 && at.x < UnityEngine.Screen.width && at.y > 0 && at.y < UnityEngine.Screen.height, $"{guide} off screen at {at}");
+        Assert.True((at - Host.PointOf(target)).magnitude < pixels, $"{guide} at {at}, {target} at {Host.PointOf(target)}");
+    }
+
     public static bool Printed(string text) => Engine.Lines.Exists(l => l.Contains(text));
     public static int Count(string text) => Engine.Lines.FindAll(l => l.EndsWith(text)).Count;
 

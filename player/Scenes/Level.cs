@@ -65,9 +65,10 @@ public class Level<M, B> where M : BaseSceneManager where B : BaseBoatController
         manager.end = end.transform;
     }
 
-    public static GameObject Guide(string name)
+    /// <summary>A hidden finger guide, standing where its script asks the player to touch.</summary>
+    public static GameObject Guide(string name, float x, float y, Transform parent = null)
     {
-        var guide = Kit.Sprite(name).gameObject;
+        var guide = Kit.Sprite(name, parent, x, y).gameObject;
         guide.SetActive(false);
         return guide;
     }

@@ -19,11 +19,11 @@ public static partial class Scenes
         m.maweizao2Tri = Kit.Trigger("Maweizao2Tri", null, 200, 0, true);
         m.bossTri = Kit.Trigger("BossTri", null, 280, 0, true);
         m.hainiao = Enumerable.Range(0, 3).Select(i => Bird("Hainiao" + i, null, 60 + i * 3, 0, 20, 15)).ToArray();
-        m.fingerGuideSlide = Level<Scene1Manager, Scene1Boat>.Guide("FingerGuideSlide");
-        m.fingerGuideClick = Level<Scene1Manager, Scene1Boat>.Guide("FingerGuideClick");
+        m.fingerGuideSlide = Level<Scene1Manager, Scene1Boat>.Guide("FingerGuideSlide", 208, 0);
+        m.fingerGuideClick = Level<Scene1Manager, Scene1Boat>.Guide("FingerGuideClick", 318, 0);
         m.maweizaoNumber = 3;
 
-        boat.hainiaos = Enumerable.Range(0, 2).Select(i => Bird("BoatBird" + i, boat.transform, -20, 12, 10 + i, -8)).ToArray();
+        boat.hainiaos = Enumerable.Range(0, 2).Select(i => Bird("BoatBird" + i, boat.transform, -20, 12, 18 + i, -10.8f)).ToArray();
         boat.paodan = Kit.Add<Animator>("Paodan", boat.transform, 1, 1);
         boat.paodanSprite = new Sprite { name = "paodan" };
         boat.paotai = Kit.Obj("Paotai", boat.transform, 1, 1).transform;
@@ -49,7 +49,7 @@ public static partial class Scenes
             {
                 var piece = Kit.Obj("Cut" + (j + 1), weed.transform, 0, j * 1.5f);
                 piece.layer = LayerMask.NameToLayer("Interactive");
-                Kit.Box(piece, 0.6f, 1.4f, 1);
+                Kit.Box(piece, 0.6f, 1.4f, 1, true);
             }
         }
 
@@ -73,12 +73,15 @@ public static partial class Scenes
         sky.offSet = new Vector3(0, 0, 40);
     }
 
-    /// <summary>A bird with its animator, floating on the spot, and a path of three points (dx, dy apart).</summary>
+    /// <summary>
+    /// A bird with its animator and a path of three points (dx, dy apart); it floats on the spot,
+    /// unless it rides on a parent such as the boat.
+    /// </summary>
     static HainiaoAnimation Bird(string name, Transform parent, float x, float y, float dx, float dy)
     {
         var go = Kit.Sprite(name, parent, x, y).gameObject;
         go.AddComponent<Animator>();
-        go.AddComponent<Floating>().radius = 0.1f;
+        if (parent == null) go.AddComponent<Floating>().radius = 0.1f;
         var bird = go.AddComponent<HainiaoAnimation>();
         bird.path = Enumerable.Range(1, 3).Select(i => Kit.Obj(name + "Path" + i, parent, x + dx * i / 3f, y + dy * i / 3f).transform).ToArray();
         return bird;

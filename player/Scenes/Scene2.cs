@@ -32,7 +32,7 @@ public static partial class Scenes
         m.m_railwayFerr = new[] { Rail("Guidao", 77), Rail("Guidao2", 90) };
         m.railwayMR = m.m_railwayFerr[1].GetComponent<MeshRenderer>();
         Kit.Obj("Point0", m.railwayMR.transform);
-        m.fingerGuide = Level<Scene2Manager, Scene2Boat>.Guide("FingerGuide");
+        m.fingerGuide = Level<Scene2Manager, Scene2Boat>.Guide("FingerGuide", 131.75f, 2.15f);
 
         var splash = Kit.Prefab(Kit.Sprite("WaterSplash").gameObject);
         m.ani_feiyu = Fish("Feiyu1_", 3, 40, splash);

@@ -29,7 +29,7 @@ public static partial class Scenes
         m.treasureTri = Kit.Trigger("TreasureTri", null, 30);
         m.endTri = Kit.Trigger("EndTri", null, 300, 0, true);
         m.waveMaker = Kit.Obj("WaveMaker", null, 251.4f, -1.2f).transform;
-        m.fingerGuideClick = Level<Scene3Manager, Scene3Boat>.Guide("FingerGuideClick");
+        m.fingerGuideClick = Level<Scene3Manager, Scene3Boat>.Guide("FingerGuideClick", 321, 0);
 
         var coin = Kit.Sprite("Coin").gameObject;
         coin.AddComponent<Rigidbody>().isKinematic = true;
@@ -40,7 +40,7 @@ public static partial class Scenes
         box.transform.position = new Vector3(40, 1.5f, 0);
         box.GetComponent<BoxCollider>().size = new Vector3(2, 2, 1);
         box.coinPrefab = Kit.Prefab(coin);
-        box.fingerGuideClick = Level<Scene3Manager, Scene3Boat>.Guide("BoxFingerGuide");
+        box.fingerGuideClick = Level<Scene3Manager, Scene3Boat>.Guide("BoxFingerGuide", 40, 1.5f);
         Kit.Sprite("OpenBox", box.transform).gameObject.SetActive(false);
         m.treasurebox = box;
         Device(level, "Qidianzhuangzhi", 70, CollectionItemType.Qidianzhuangzhi);

@@ -29,8 +29,8 @@ public static partial class Scenes
         m.endTri = Kit.Trigger("EndTri", null, 295, 0, true);
         m.yulongTri = Kit.Trigger("YulongTri", null, 40, 0, true);
         m.waveMaker = Kit.Obj("WaveMaker", null, 257.5f, -1.2f).transform;
-        m.fingerGuideRotate = Level<Scene4Manager, Scene4Boat>.Guide("FingerGuideRotate");
-        m.fingerGuideClick = Level<Scene4Manager, Scene4Boat>.Guide("FingerGuideClick");
+        m.fingerGuideRotate = Level<Scene4Manager, Scene4Boat>.Guide("FingerGuideRotate", 309.4f, 0);
+        m.fingerGuideClick = Level<Scene4Manager, Scene4Boat>.Guide("FingerGuideClick", 318, -1.5f);
 
         var yulong = Kit.Sprite("Yulong", null, 110, -2.5f).gameObject;
         yulong.AddComponent<Animator>();
@@ -44,7 +44,7 @@ public static partial class Scenes
         m.yulong.userInput = level.input;
         m.yulong.waterPlane = level.water;
         m.yulong.boat = boat;
-        m.yulong.fingerGuideClick = Level<Scene4Manager, Scene4Boat>.Guide("YulongFingerGuide");
+        m.yulong.fingerGuideClick = Level<Scene4Manager, Scene4Boat>.Guide("YulongFingerGuide", 0, 0, yulong.transform);
         m.yulong.collectionFXSprite = new Sprite { name = "touched" };
 
         var ring = Kit.Sprite("Jiushengquan", boat.transform, 1, 0);

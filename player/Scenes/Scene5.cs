@@ -40,7 +40,7 @@ public static partial class Scenes
         foreach (var rail in m.m_railwayFerr) rail.gameObject.AddComponent<Scene5RailwaySound>();
         m.xipanyuTri = Kit.Trigger("XipanyuTri", null, 40, 0, true);
         m.endTri = Kit.Trigger("EndTri", null, 295, 0, true);
-        m.fingerGuideClick = Level<Scene5Manager, Scene5Boat>.Guide("FingerGuideClick");
+        m.fingerGuideClick = Level<Scene5Manager, Scene5Boat>.Guide("FingerGuideClick", 321.5f, 4.75f);
 
         var school = Kit.Obj("Xipanyus");
         m.xipanyu = new[] { -1.5f, 1.5f }.Select((x, i) =>

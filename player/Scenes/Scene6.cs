@@ -26,9 +26,8 @@ public static partial class Scenes
         m.iceParticle1 = Kit.Add<ParticleSystem>("IceParticle1");
         m.iceParticle2 = Kit.Add<ParticleSystem>("IceParticle2");
         m.iceParticle3 = Kit.Add<ParticleSystem>("IceParticle3");
-        m.fingerGuideSlide = Level<Scene6Manager, Scene6Boat>.Guide("FingerGuideSlide");
-        m.fingerGuideClick = Level<Scene6Manager, Scene6Boat>.Guide("FingerGuideClick");
-        m.fingerGuideClick_Zhangyu = Level<Scene6Manager, Scene6Boat>.Guide("FingerGuideClickZhangyu");
+        m.fingerGuideSlide = Level<Scene6Manager, Scene6Boat>.Guide("FingerGuideSlide", 326, -0.5f);
+        m.fingerGuideClick = Level<Scene6Manager, Scene6Boat>.Guide("FingerGuideClick", 326, -0.5f);
 
         // In front of the boat's hull, so that a tap reaches it.
         var octopus = Kit.Sprite("Zhangyu", null, 70, -6, -2).gameObject;
@@ -37,6 +36,7 @@ public static partial class Scenes
         octopus.AddComponent<Scene6Zhangyu>();
         Kit.Sprite("ZhangyuBody", octopus.transform);
         Kit.Sprite("ZhangyuEyes", octopus.transform, 0, 1).gameObject.SetActive(false);
+        m.fingerGuideClick_Zhangyu = Level<Scene6Manager, Scene6Boat>.Guide("FingerGuideClickZhangyu", 0, 0, octopus.transform);
 
         foreach (var x in new[] { 120f, 140f })
         {
@@ -63,6 +63,7 @@ public static partial class Scenes
         var capsule = m.kaochachuan.gameObject.AddComponent<CapsuleCollider>();
         capsule.enabled = false;
         m.kaochachuan.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+        m.kaochachuan.gameObject.AddComponent<FloatingNewObject>();
         var hull = Kit.Sprite("考察船3", m.kaochachuan, 0, 0, -1).transform;
         hull.localRotation = Quaternion.Euler(0, 0, 30);
         Kit.Box(hull.gameObject, 5, 3, 2);
