@@ -83,6 +83,9 @@ public class WaterControl : MonoBehaviour
                 ParticleTarget.transform.position = targetpostoWorld + (Vector3.up * (Mathf.Abs(touchPos.y - Screen.height / 3f) / 1000f * 7f * rate)) + (Vector3.up * (Mathf.Abs(touchPos.x - Screen.width / 2f) / 1000f * 7f * rate)) + (Vector3.right * (Mathf.Abs(touchPos.x - Screen.width / 2f) / 1000f * 5f * rate)) + (Vector3.right * (Mathf.Abs(touchPos.y - Screen.height / 3f) / 1000f * 7f * rate));
             }
 
+            // The water leaves toward the target, at the group box's speed.
+            WaterParticleGroupBox.LinearVelocity = ((Vector2)(ParticleTarget.transform.position - transform.position)).normalized * WaterParticleGroupBox.LinearVelocity.magnitude;
+
             // Vector2.Angle returns 0 to 180 degrees. The sign is flipped only for the down-right
             // quadrant, so the angle matches the downward tilt.
             float angle = Vector2.Angle(new Vector2(WaterParticleGroupBox.LinearVelocity.x, WaterParticleGroupBox.LinearVelocity.y), new Vector2(1f, 0f));
@@ -150,6 +153,7 @@ public class WaterControl : MonoBehaviour
                     ParticleTarget.transform.position = targetpostoWorld + (Vector3.up * (Mathf.Abs(gesture.Position.y - Screen.height / 3f) / 1000f * 7.5f)) + (Vector3.up * (Mathf.Abs(gesture.Position.x - Screen.width / 2f) / 1000f * 6f)) + (Vector3.right * (Mathf.Abs(gesture.Position.x - Screen.width / 2f) / 1000f * 5f)) + (Vector3.right * (Mathf.Abs(gesture.Position.y - Screen.height / 3f) / 1000f * 7f));
                 }
 
+                WaterParticleGroupBox.LinearVelocity = ((Vector2)(ParticleTarget.transform.position - transform.position)).normalized * WaterParticleGroupBox.LinearVelocity.magnitude;
                 float angle = Vector2.Angle(new Vector2(WaterParticleGroupBox.LinearVelocity.x, WaterParticleGroupBox.LinearVelocity.y), new Vector2(1f, 0f));
                 if (WaterParticleGroupBox.LinearVelocity.y < 0f & WaterParticleGroupBox.LinearVelocity.x > 0f)
                 {

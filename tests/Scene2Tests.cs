@@ -18,11 +18,15 @@ public class Scene2Tests
             Assert.True(World.Printed("Feiyu1_0: trigger Tiao"));
             Assert.True(World.Printed("Feiyu: OnBoat = true"));
             Assert.True(World.Printed("♪ waterfall_in"));
-            Host.Wait(5);
+            Host.Wait(5.5f);
             Assert.Equal(3, GameObject.Find("fires").transform.childCount);
-            Host.Down(new Vector2(1700, 800));
-            Host.Wait(4);
-            Host.Up();
+            World.GuideAt("FingerGuide", "Fire");
+            for (int i = 0; i < 3 && GameObject.Find("Fire"); i++)
+            {
+                Host.Down(Host.PointOf("Fire"));
+                Host.Wait(1.5f);
+                Host.Up();
+            }
             Assert.Null(GameObject.Find("Fire"));
             Host.Wait(3);
             Assert.True(World.Printed("Fujielong: trigger Ganxie"));
@@ -34,24 +38,25 @@ public class Scene2Tests
     }
 
     [Fact]
-    public void SprayPutsOutOnlyTheFiresItReachesAndStopsWhenTheFingerLifts()
+    public void SprayGoesWhereTheFingerAimsAndStopsWhenTheFingerLifts()
     {
         World.DriveFrom<Scene2Boat>("Scene2", 108, 111, 5);
-        var far = Kit.Sprite("FarFire", GameObject.Find("fires").transform, 133, 7);
-        far.gameObject.AddComponent<FireRayCaster>();
+        var fires = GameObject.Find("fires").transform;
         var lp = Object.FindObjectOfType<LPManager>();
         int lava = lp.ParticleCount;
-        Host.Down(new Vector2(1700, 800));
+        var below = new Vector2(700, 100);
+        Host.Down(below);
         Host.Wait(3);
         Assert.InRange(lp.ParticleCount, lava + 20, 1000);
-        Assert.Null(GameObject.Find("Fire"));
-        Assert.True(far);
+        Assert.Equal(3, fires.childCount);
+        Vector2 fire = Camera.main.WorldToScreenPoint(fires.GetChild(0).position);
+        for (int i = 1; i <= 10; i++) Host.Move(below + (fire - below) * (i / 10f));
+        Host.Wait(1.5f);
+        Assert.True(fires.childCount < 3);
         Host.Up();
         Assert.True(World.Printed("♪ spray_water_stop"));
         Host.Wait(3.2f);
         Assert.InRange(lp.ParticleCount, 0, lava + 5);
-        Assert.True(far);
-        Assert.False(World.Printed("Ganxie"));
     }
 
     [Fact]

@@ -32,7 +32,7 @@ public static partial class Scenes
         m.m_railwayFerr = new[] { Rail("Guidao", 77), Rail("Guidao2", 90) };
         m.railwayMR = m.m_railwayFerr[1].GetComponent<MeshRenderer>();
         Kit.Obj("Point0", m.railwayMR.transform);
-        m.fingerGuide = Level<Scene2Manager, Scene2Boat>.Guide("FingerGuide", 131.75f, 2.15f);
+        m.fingerGuide = Level<Scene2Manager, Scene2Boat>.Guide("FingerGuide", 128.5f, 2.1f);
 
         var splash = Kit.Prefab(Kit.Sprite("WaterSplash").gameObject);
         m.ani_feiyu = Fish("Feiyu1_", 3, 40, splash);
@@ -77,9 +77,10 @@ public static partial class Scenes
         m.spawner3 = lava.AddComponent<LPParticleSpawner>();
         m.spawner3.spawnOnStart = true;
 
-        // Along the spray's arc from the nozzle at the boss spot (125.35, 0.5): 0.4, 0.8 and 1.1 s out.
+        // Within the spray's reach from the nozzle at the boss spot (125.35, 0.5), so that water
+        // aimed by a finger on a fire reaches it.
         m.fires = Kit.Obj("fires");
-        foreach (var (x, y) in new[] { (128.55f, 2.1f), (131.75f, 2.15f), (134.15f, 0.2f) })
+        foreach (var (x, y) in new[] { (128.5f, 2.1f), (131.5f, 2.1f), (133, 0.2f) })
             Kit.Sprite("Fire", m.fires.transform, x, y).gameObject.AddComponent<FireRayCaster>().halfHeight = 1.5f;
         var dino = Kit.Sprite("Fujielong", null, 136, -0.5f).gameObject;
         dino.AddComponent<Animator>();
