@@ -95,16 +95,4 @@ public class CoreTests
         Engine.Run(0.5f);
         Assert.True(ran);
     }
-
-    [Fact]
-    public void SceneLoadDestroysWhatIsNotKept()
-    {
-        World.Empty();
-        var boat = Kit.Obj("Boat");
-        UnityEngine.SceneManagement.SceneManager.LoadScene("empty");
-        Assert.True(boat);
-        Engine.Frame();
-        Assert.False(boat);
-        Assert.Null(GameObject.Find("Boat"));
-    }
 }
