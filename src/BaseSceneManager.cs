@@ -22,6 +22,7 @@ public class BaseSceneManager : MonoBehaviour
     private float startPosX;
     protected bool canShowGuideFlag = true;
     protected bool canShowGuide = true;
+    private bool isLoadingTitle;
     
     protected void Start()
     {
@@ -249,6 +250,10 @@ public class BaseSceneManager : MonoBehaviour
 
         App.MgrTool.YieldMethod(4f, () =>
         {
+            // A tap has already loaded the title.
+            if (isLoadingTitle) return;
+            isLoadingTitle = true;
+            userInput.fingerDown.OnFingerDown -= OnFingerDown_End;
             FireBaseAnalytic.LogEvent("End_Exp" + expSceneNumber);
             App.MgrLevel.Load("title", 0.3f, LoadType.LoadingCacheStreamFadeAsync);
         });
@@ -256,6 +261,9 @@ public class BaseSceneManager : MonoBehaviour
 
     void OnFingerDown_End(FingerDownEvent eventData)
     {
+        // One tap loads the title; the load at 4 s and later taps are left out.
+        isLoadingTitle = true;
+        userInput.fingerDown.OnFingerDown -= OnFingerDown_End;
         FireBaseAnalytic.LogEvent("End_Exp" + expSceneNumber);
         App.MgrLevel.Load("title", 0.3f, LoadType.LoadingCacheStreamFadeAsync);
         App.MgrAudio.DestroyAudio("yeah", 0.5f, false);

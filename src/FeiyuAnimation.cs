@@ -38,7 +38,7 @@ public class FeiyuAnimation : BaseAnimalAnimation {
 		transform.DOLocalMoveX(-30f, 4).SetRelative().SetEase(Ease.Linear);
 		float height = Random.Range(3f, 4.5f);
 		transform.DOLocalMoveY(height, 0.4f).SetRelative().SetEase(Ease.OutCubic).OnComplete(() => {
-			transform.DOLocalMoveY(-height * 1.2f, 0.47f).SetEase(Ease.InSine).OnComplete(() => {
+			transform.DOLocalMoveY(-height * 1.2f, 0.47f).SetRelative().SetEase(Ease.InSine).OnComplete(() => {
 				MakeWaterSplash();
 				App.MgrAudio.MultPlay("fish_drop_" + Random.Range(1, 4));
 				Destroy(gameObject, 2);

@@ -84,12 +84,11 @@ public class Scene2Boat : BaseBoatController {
         #endregion
 
         #region 修改建立参数
-        // Reading emission through reflection only works if waveFX is assigned, since the null
-        // check comes after; the same PropertyInfo is reused for waveFX2 and smokeFX because all
-        // three share the emission module type.
-        var emission = (System.Object)waveFX.emission;
+        // The PropertyInfo is taken from the emission module type, so any of the three systems
+        // may be unassigned; it is reused for waveFX2 and smokeFX because all three share that type.
+        var emission = typeof(ParticleSystem.EmissionModule);
         // 回去rateOverTime属性的反射
-        var prop = emission.GetType().GetProperty("rateOverTime");
+        var prop = emission.GetProperty("rateOverTime");
         if (waveFX != null)
         {
             // 仅在正向加速时喷雾

@@ -215,8 +215,11 @@ public class Scene2Manager : BaseSceneManager
         {
             userInput.getHorizontalInput = false;
 
+            // The fires are watched from the first entry only, so the end runs once.
+            bool bossStarted = isBossActed;
             EnterBossMode();
-            StartCoroutine(DetectFire());
+            if (!bossStarted)
+                StartCoroutine(DetectFire());
 
             spawner3.StartSpawning();
         };

@@ -32,12 +32,12 @@ public class Scene3Boat : BaseBoatController
 			iv.AddForceAtPosition (transform.right * UserInput.horizontalFactor * acceleration, enginePos.position);
 		}
 
-		var waveFXEmission = waveFX.emission;
-		Type type = waveFXEmission.GetType ();
+		Type type = typeof (ParticleSystem.EmissionModule);
 		// The rateOverTime setter is looked up once here and reused for waveFX2 and smokeFX. This
 		// works because all three are the same emission module type.
 		PropertyInfo emissionPI = type.GetProperty ("rateOverTime"); 
 		if(waveFX != null){
+			var waveFXEmission = waveFX.emission;
 			// Forward only. Full input with the default amount of 40 gives 40 / 4 = 10, which is
 			// right at the cutoff below.
 			float wavFxEmissionAmount = accelerationDirection == 1 ? Mathf.Abs (UserInput.clampFactor) * particleEmissionAmount / 4f : 0f;

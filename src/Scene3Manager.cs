@@ -83,12 +83,11 @@ public class Scene3Manager : BaseSceneManager
 				BG1.DOColor (new Color (1f, 1f, 1f, 0f), 1f);
 				BG2.DOColor (new Color (1f, 1f, 1f, 1f), 1f);
 				// MakeWave checks isStormWeather before doing anything, so the flag must already
-				// be true when its first step runs. That step runs in this call, before
-				// isStormWeather is set below.
+				// be true when its first step runs, which happens in this call.
+				isStormWeather = true;
 				StartCoroutine (MakeWave (new Vector3 (251.4f, -1.2f, 0f)));
 				waterPlane.needDetectWave = true;
 				waterPlane.createWater = true;
-				isStormWeather = true;
 				// Storm raises the boat's wave emission from 40 to 100. Each storm-ending handler
 				// restores 40.
 				player.particleEmissionAmount = 100;
@@ -104,10 +103,10 @@ public class Scene3Manager : BaseSceneManager
 				ChangeRocksColor (true);
 				BG1.DOColor (new Color (1f, 1f, 1f, 0f), 1f);
 				BG2.DOColor (new Color (1f, 1f, 1f, 1f), 1f);
+				isStormWeather = true;
 				StartCoroutine (MakeWave (new Vector3 (251.4f, -1.2f, 0f)));
 				waterPlane.needDetectWave = true;
 				waterPlane.createWater = true;
-				isStormWeather = true;
 				player.particleEmissionAmount = 100;			
 			}
 		};

@@ -33,9 +33,9 @@ public class Scene4Boat : BaseBoatController
             iv.AddForceAtPosition(transform.right * UserInput.horizontalFactor * acceleration, enginePos.position);
         }
 
-        // The emission property is fetched from waveFX, so waveFX must be assigned even though the
-        // null checks below come after this line.
-        System.Type ty = waveFX.emission.GetType();
+        // The emission property is fetched from the emission module type, so each particle system
+        // may be unassigned, as the null checks below allow.
+        System.Type ty = typeof(ParticleSystem.EmissionModule);
         // particle emission is non-accessble at present, use reflection
         System.Reflection.PropertyInfo mPropertyInfo = ty.GetProperty("rateOverTime");
 

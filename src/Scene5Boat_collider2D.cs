@@ -76,14 +76,14 @@ public class Scene5Boat_collider2D : BaseBoatController
 		rig.AddForce(Vector3.up * Random.Range(-1f, 1f) * exploreForce);
 	}
 	/// <summary>
-	/// These take a 3D Collision, so contacts from the 2D body do not call them.
+	/// The 2D body's contacts: touching anything counts as grounded, leaving it as in the air.
 	/// </summary>
-	void OnCollisionStay(Collision collision)
+	void OnCollisionStay2D(Collision2D collision)
 	{
 		onSky = false;
 	}
 
-	void OnCollisionExit(Collision collision)
+	void OnCollisionExit2D(Collision2D collision)
     {
         onSky = true;
     }

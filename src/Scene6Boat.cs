@@ -20,7 +20,7 @@ public class Scene6Boat : BaseBoatController {
 
 		// rateOverTime is set through reflection on the emission module; the same PropertyInfo is
 		// reused for all three particle systems.
-		System.Type type = waveFX.emission.GetType();
+		System.Type type = typeof(ParticleSystem.EmissionModule);
 		PropertyInfo piRateOverTime =
 			type.GetProperty("rateOverTime");
 		if(waveFX != null){

@@ -35,9 +35,11 @@ public class ShayuAnimation : MonoBehaviour
         float duration = Mathf.Clamp(distance / 5f * 2f, 0.5f, 2.5f);
         m = transform.DOMove(fishPos, duration).SetEase(Ease.InQuad);
         // The lunge is cut 0.2 s before it ends and patrol resumes, so a fish that has moved on
-        // does not leave the shark stuck at the old spot.
+        // does not leave the shark stuck at the old spot. A shark that has eaten meanwhile killed
+        // the lunge and goes on with eating or leaving instead.
         App.MgrTool.YieldMethod(duration - 0.2f, () =>
         {
+            if (!m.IsActive()) return;
             m.Kill();
             StartAction();
         });

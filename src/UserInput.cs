@@ -73,6 +73,8 @@ public class UserInput : MonoBehaviour
         else
         {
             atStartZone = true;
+            // Removed first, so that however many lifts come here it is hooked up once.
+            fingerDown.OnFingerDown -= FingerDown_OnFingerDown;
             fingerDown.OnFingerDown += FingerDown_OnFingerDown;
         }
         isFingerDown = false;

@@ -101,6 +101,20 @@ public class PhysicsTests
     }
 
     [Fact]
+    public void LevelBoatsWithoutAWakeStillSetTheirSmoke()
+    {
+        foreach (var scene in new[] { "Scene2", "Scene3", "Scene4", "Scene6" })
+        {
+            World.Play(scene);
+            var boat = Object.FindObjectOfType<BaseBoatController>();
+            boat.waveFX = null;
+            boat.smokeFX.emissionRate = 99;
+            World.DriveTo(1000, 0.5f);
+            Assert.InRange(boat.smokeFX.emissionRate, 3, 10);
+        }
+    }
+
+    [Fact]
     public void CannonballHidesWhenItFallsIntoTheBottomPlane()
     {
         World.Empty();

@@ -14,12 +14,24 @@ public class Scene2Tests
         World.Play("Scene2");
         try
         {
+            var fish = GameObject.Find("Feiyu").transform;
+            float onBoat = 0;
+            World.DriveUntil(() => { bool left = fish.parent.name == "FeiyuLeave"; if (!left) onBoat = fish.position.y; return left; });
+            Host.Wait(1);
+            // The fish falls 1.2 times its rise of 3 to 4.5, so it lands a little below where it left.
+            Assert.InRange(fish.position.y, onBoat - 1.2f, onBoat - 0.4f);
             World.DriveTo(111);
             Assert.True(World.Printed("Feiyu1_0: trigger Tiao"));
             Assert.True(World.Printed("Feiyu: OnBoat = true"));
             Assert.True(World.Printed("♪ waterfall_in"));
             Host.Wait(5.5f);
             Assert.Equal(3, GameObject.Find("fires").transform.childCount);
+            // The boat leaves the boss trigger and comes back: the boss still ends once.
+            var boat = GameObject.Find("Boat").transform;
+            Vector3 bossPlace = boat.position;
+            boat.position = new Vector3(110, bossPlace.y, 0);
+            Host.Wait(0.1f);
+            boat.position = bossPlace;
             World.GuideAt("FingerGuide", "Fire");
             for (int i = 0; i < 3 && GameObject.Find("Fire"); i++)
             {
@@ -30,8 +42,16 @@ public class Scene2Tests
             Assert.Null(GameObject.Find("Fire"));
             Host.Wait(3);
             Assert.True(World.Printed("Fujielong: trigger Ganxie"));
-            Host.Wait(6);
-            Assert.True(World.Printed("analytics: End_Exp2"));
+            Assert.Equal(1, World.Count("♪ fire_out"));
+            for (int i = 0; i < 60 && !World.Printed("♪ yeah"); i++) Host.Wait(0.1f);
+            // Two taps 2.5 s into the end movie load the title once, and the load at 4 s is left out.
+            Host.Wait(2.5f);
+            Host.Tap(new Vector2(960, 540));
+            Host.Wait(0.1f);
+            Host.Tap(new Vector2(960, 540));
+            Host.Wait(3);
+            Assert.Equal(1, World.Count("analytics: End_Exp2"));
+            Assert.Equal(1, World.Count("scene title loaded"));
             Assert.Equal("title", Engine.SceneName);
         }
         finally { Engine.Lines.ForEach(output.WriteLine); }

@@ -38,9 +38,11 @@ public class Scene3Tests
     }
 
     [Fact]
-    public void SecondStormTriggerDuringAStormChangesNothing()
+    public void StormStartsWithABigWaveAndASecondStormTriggerChangesNothing()
     {
         var boat = World.StartAt<Scene3Boat>("Scene3", 196).transform;
+        World.DriveTo(205, 5);
+        Assert.Equal(1, World.Count("♪ big_wave"));
         World.DriveTo(226, 5);
         Assert.Equal(1, World.Count("♪ rain_start"));
         Assert.Equal(1, World.Count("♪ big_wave"));
@@ -70,6 +72,26 @@ public class Scene3Tests
         Assert.True(World.Printed("ShayuBody0: trigger Chi"));
         Assert.False(near.activeSelf);
         Assert.True(high.activeSelf);
+    }
+
+    [Fact]
+    public void SharkThatEatsBetweenTwoLungesPausesBeforeItPatrolsAgain()
+    {
+        World.DriveFrom<Scene3Boat>("Scene3", 296, 301, 8);
+        var shark = Object.FindObjectOfType<Scene3Manager>().shayus[0];
+        var prefab = Object.FindObjectOfType<Scene3Manager>().fishPrefab;
+        // Sent for two fish in turn, the shark patrols again when the first lunge ends and eats a
+        // fish it meets there, before the second lunge would end.
+        shark.MoveToFish(shark.transform.position + Vector3.left * 1.5f);
+        Host.Wait(0.2f);
+        shark.MoveToFish(shark.transform.position + Vector3.left * 3);
+        Host.Wait(0.3f);
+        Object.Instantiate(prefab, shark.transform.position, Quaternion.identity);
+        Host.Wait(1.1f);
+        Assert.Equal(2, shark.HP);
+        Assert.False(shark.GetComponent<BoxCollider>().enabled);
+        Host.Wait(1);
+        Assert.True(shark.GetComponent<BoxCollider>().enabled);
     }
 
     [Fact]

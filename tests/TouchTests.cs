@@ -47,6 +47,25 @@ public class TouchTests
     }
 
     [Fact]
+    public void PastTheStartZoneAHeldFingerSteersByWhereTheBoatIsNow()
+    {
+        var input = Steering();
+        Camera.main.GetComponent<CameraController>().enabled = false;
+        var boat = input.boat;
+        boat.position = new Vector3(-5, 0, 0);
+        Host.Tap(new Vector2(300, 540));
+        Host.Tap(new Vector2(300, 540));
+        boat.position = Vector3.zero;
+        Host.Tap(new Vector2(300, 540));
+        Engine.Run(1);
+        Host.Down(new Vector2(Camera.main.WorldToScreenPoint(boat.position).x + 50, 540));
+        boat.position = new Vector3(3, 0, 0);
+        Engine.Run(0.5f);
+        Assert.Equal(-1f, UserInput.horizontalFactor, 3);
+        Host.Up();
+    }
+
+    [Fact]
     public void NoSteeringWhileHorizontalInputIsOff()
     {
         var input = Steering();

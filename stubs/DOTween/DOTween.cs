@@ -250,6 +250,8 @@ namespace DG.Tweening
             if (complete && !t.completed) { t.Goto(t.FullDuration); t.Complete(); }
             t.killed = true;
         }
+        /// <summary>False once the tween is killed or has completed (tweens here are killed when they complete).</summary>
+        public static bool IsActive(this Tween t) => t != null && !t.killed && !t.completed;
         public static T Play<T>(this T t) where T : Tween { if (t != null) t.playing = true; return t; }
         public static float Duration(this Tween t, bool includeLoops = true) => includeLoops ? t.FullDuration : t.duration;
     }

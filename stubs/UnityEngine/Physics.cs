@@ -184,6 +184,9 @@ namespace UnityEngine
         public Rigidbody rigidbody => collider.attachedRigidbody;
     }
 
+    /// <summary>A 2D contact; the game reads none of its members.</summary>
+    public class Collision2D { }
+
     public struct RaycastHit
     {
         public Vector3 point, normal;
@@ -264,12 +267,11 @@ namespace UnityEngine
 
         static void Deliver(Collider self, Collider other, string msg, bool trigger)
         {
-            object arg = trigger ? other : (object)new Collision
+            object arg = trigger ? other : self.Flat ? new Collision2D() : (object)new Collision
             {
                 collider = other,
                 relativeVelocity = (other.body?.vel ?? Vector3.zero) - (self.body?.vel ?? Vector3.zero)
             };
-            if (!trigger && self.Flat) return;
             var targets = new List<GameObject> { self.gameObject };
             var body = self.body;
             if (body != null && body.gameObject != self.gameObject) targets.Add(body.gameObject);
