@@ -87,10 +87,12 @@ public class PlayerStatus : MonoBehaviour
                     if (Random.value > 0.5f)
                     {
                         player.SetTrigger("Zhayan");
-                        time = 0;
                     }
+                    time = 0;
                 }
             }
+            else if (player.GetBool("Kaiche"))
+                player.SetBool("Kaiche", false);
         }
     }
 

@@ -21,6 +21,7 @@ public class Scene1Manager : BaseSceneManager {
 	public GameObject fingerGuideSlide;
 	public GameObject fingerGuideClick;
 	private bool isDrawLine;
+	private Coroutine drawLine;
 	private float originSpeed;
 	private bool enterMaweizao;
 	private bool leaveMaweizao;
@@ -89,8 +90,9 @@ public class Scene1Manager : BaseSceneManager {
 			// The cast runs from the press point to the release point at the same depth of 10, so
 			// it covers exactly the swiped segment.
 			RaycastHit[] hits = Physics.RaycastAll(oldPos, dir, dis, LayerMask.GetMask("Interactive"));	// 发一条线段，检测该线段碰到的所有物体
-			StopCoroutine("DrawLine");
-			StartCoroutine(DrawLine(oldPos, Camera.main.ScreenToWorldPoint(new Vector3(eventData.Position.x, eventData.Position.y, 10f)), 15));
+			if(drawLine != null) StopCoroutine(drawLine);
+			isDrawLine = false;
+			drawLine = StartCoroutine(DrawLine(oldPos, Camera.main.ScreenToWorldPoint(new Vector3(eventData.Position.x, eventData.Position.y, 10f)), 15));
 			App.MgrAudio.Play("cut_leaves_" + Random.Range(1, 4), false, 1, 1);	// 播放马尾藻被砍断音效
 			foreach(var hit in hits) {
 				if(hit.transform.GetComponentInParent<Animator>()) {	// 如果被碰到的是马尾藻
@@ -132,11 +134,11 @@ public class Scene1Manager : BaseSceneManager {
 			Vector3 dir = Camera.main.ScreenToWorldPoint(Input.mousePosition + new Vector3(0, 0, 10)) - oldPos;
 			float dis = Vector3.Distance(oldPos, Camera.main.ScreenToWorldPoint(Input.mousePosition + new Vector3(0, 0, 10)));
 			RaycastHit[] hits = Physics.RaycastAll(oldPos, dir, dis, LayerMask.GetMask("Interactive"));	// 发一条线段，检测该线段碰到的所有物体
-			StopCoroutine("DrawLine");
+			if(drawLine != null) StopCoroutine(drawLine);
 			// This clears the flag so the new line is not blocked by a DrawLine that was stopped
 			// halfway through.
 			isDrawLine = false;
-			StartCoroutine(DrawLine(oldPos, Camera.main.ScreenToWorldPoint(Input.mousePosition + new Vector3(0, 0, 10)), 15));
+			drawLine = StartCoroutine(DrawLine(oldPos, Camera.main.ScreenToWorldPoint(Input.mousePosition + new Vector3(0, 0, 10)), 15));
 			foreach(var hit in hits) {
 				if(hit.transform.GetComponentInParent<Animator>()) {	// 如果被碰到的是马尾藻
 					maweizaoNumber--;

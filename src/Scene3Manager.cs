@@ -401,6 +401,7 @@ public class Scene3Manager : BaseSceneManager
 	public void GameEndAct ()
 	{
 		userInput.fingerDown.OnFingerDown -= OnFingerDown_ShootFish;
+		userInput.fingerDown.OnFingerDown -= OnFingerDown_Guide;
 		App.MgrTool.YieldMethod (1f, delegate() {
 			ShowEndMovie ();
 			canShowGuideFlag = false; //能不能显示小提示

@@ -367,6 +367,7 @@ public class Scene5Manager : BaseSceneManager {
 		userInput.dragRecognizer.OnGesture -= DragRecognizer_Chuifengji;
 		userInput.fingerDown.OnFingerDown -= FingerDown_Chuifengji;
 		userInput.fingerUp.OnFingerUp -= FingerUp_Chuifengji;
+		StopCoroutine("IEDetectChuisanFog");
 		player.touchFactor = 0f;
 		player.StopDetectChuifengji();
 

@@ -238,10 +238,9 @@ public class Scene6Manager : BaseSceneManager
 
         for (int i = 10; i >= 0; i--)
         {
-            // For i ≥ 1, 10*i > 2 always holds, so the fall-off uses i (10 down to 1) rather than
-            // 10*i, which drops sharply from the peak of 90.
-            iceParticle.emissionRate = 10 * i>2 ? i:0;
-            iceParticle1.emissionRate = 10 * i > 2 ? i : 0;
+            // The fall-off mirrors the ramp: 10*i from 100 down to 10, then 0.
+            iceParticle.emissionRate = 10 * i>2 ? 10 * i:0;
+            iceParticle1.emissionRate = 10 * i > 2 ? 10 * i : 0;
             iceParticle2.emissionRate = 0.5f * i;
             iceParticle3.emissionRate = 0.5f * i;
             yield return new WaitForSeconds(0.05f);

@@ -67,7 +67,7 @@ public class TitleUIManager : MonoBehaviour
     void Awake()
     {
         // 随机游戏场景
-        RandomScene(UnityEngine.Random.Range(1, 4));
+        RandomScene(UnityEngine.Random.Range(1, 5));
 
         App.MgrAudio.Play("bgm", true, 1, 1);
     }

@@ -32,12 +32,12 @@ public class WaterControl : MonoBehaviour
 
     void OnFingerDown(FingerEvent gesture)
     {
-        // A second finger-down is ignored until OnFingerUp resets this flag.
+        // A second finger-down is ignored until OnFingerUp resets this flag, which is set only
+        // when the spray starts.
         if (mIsDownFinger)
         {
             return;
         }
-        mIsDownFinger = true;
         timer = 0f;
         ToFireTime = Random.Range(2, 6);
 
@@ -47,6 +47,7 @@ public class WaterControl : MonoBehaviour
         // Spraying starts only for touches no more than 100 pixels left of the marker's screen x.
         if (FingerGestures.GetFinger(0).Position.x > dialog_pos.x - 100f)
         {
+            mIsDownFinger = true;
             WaterSpwaner.StartSpawning();
 
             StartCoroutine(OnFingerTouch(gesture.Position));

@@ -40,7 +40,9 @@ public class WheelController : MonoBehaviour
             manager.m_xunmenglong.PlayJinghuangAnimator();
             jinghuangCD = Time.time;
         }
-        // Starts by name so FingerDown and DisableFinger can stop it by name.
+        // Starts by name so FingerDown and DisableFinger can stop it by name; a drain already
+        // running from another finger is stopped first.
+        StopCoroutine("MinusWheelNumber");
         StartCoroutine("MinusWheelNumber");
         App.MgrAudio.DestroyAudio("haul_back");
     }

@@ -200,8 +200,8 @@ public class XipanyuAnimation : MonoBehaviour
     }
     void TapRecognizer_Xipanyu(TapGesture gesture)
     {
-        // Matching is by name, so clones sharing this name all react to one tap.
-        if (gesture.Selection != null && gesture.Selection.name == gameObject.name)
+        // Only the tapped fish itself drops off.
+        if (gesture.Selection != null && gesture.Selection == gameObject)
         {
             PlayDiaoluoAnimation();
         }

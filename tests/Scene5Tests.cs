@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
@@ -25,7 +26,9 @@ public class Scene5Tests
             Assert.True(World.Printed("♪ rain_stop"));
             Assert.True(World.Printed("♪ waterfall_in"));
             Host.Wait(8);
-            World.GuideAt("FingerGuideClick", "BossFog3");
+            // The fogs drift at random; the guide stands on the one nearest to it.
+            Vector2 guide = Host.PointOf("FingerGuideClick");
+            World.GuideAt("FingerGuideClick", Enumerable.Range(0, 14).Select(i => "BossFog" + i).OrderBy(f => (Host.PointOf(f) - guide).magnitude).First());
             Host.Down(Screen(316.5f, 4.2f));
             Host.Wait(4);
             Host.Up();
