@@ -144,10 +144,9 @@ public class Scene1Boat : BaseBoatController
         Vector2 pos = Camera.main.WorldToScreenPoint(paotai.position);
         Vector2 dir = touchPos - pos;
 
-        // 57.29578 converts radians to degrees. Because the cross product is measured against the
-        // right vector, asin gives only 0 to 90 degrees, so touches behind the turret come out
-        // mirrored.
-        float rotateZ = 57.29578f * Mathf.Asin(Vector3.Distance(Vector3.zero, Vector3.Cross(dir.normalized, Vector3.right)));
+        // Because the cross product is measured against the right vector, asin gives only 0 to 90
+        // degrees, so touches behind the turret come out mirrored.
+        float rotateZ = Mathf.Rad2Deg * Mathf.Asin(Vector3.Distance(Vector3.zero, Vector3.Cross(dir.normalized, Vector3.right)));
 
         tmpZ2 = rotateZ;
         if (Vector3.Cross(dir.normalized, Vector3.right).z > 0)
