@@ -29,7 +29,7 @@ public class BaseSceneManager : MonoBehaviour
         userInput = transform.GetComponent<UserInput>();
         startPosX = playerTransform.position.x;
 
-        float currentBound = (float)Screen.width / (float)Screen.height;
+        float currentBound = (float)Screen.width / Screen.height;
         // A ratio of 1.7 or more counts as wide, so 16:9 (1.78) qualifies and 4:3 does not.
         isWideScreen = currentBound >= 1.7f ? true : false;
 

@@ -20,7 +20,7 @@ public class WaterControl : MonoBehaviour
     void Awake()
     {
         // Screens wider than 2:1 use the wide-screen offset factors below.
-        isWideScreen = (float)Screen.width / (float)Screen.height > 2f ? true : false;
+        isWideScreen = (float)Screen.width / Screen.height > 2f ? true : false;
         WaterParticleGroupBox = GetComponent<LPParticleGroupBox>();
         WaterSpwaner = GetComponent<LPSpawner>();
         mGo = new GameObject("mGo");
