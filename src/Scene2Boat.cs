@@ -1,6 +1,4 @@
 using UnityEngine;
-using Gestures;
-using FingerGestures_UserInput;
 /// <summary>
 /// 船体控制脚本
 /// </summary>

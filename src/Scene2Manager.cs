@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Gestures;
-using FingerGestures_UserInput;
 using DG.Tweening;
 
 /// <summary>

@@ -4,9 +4,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// Namespaces the game only names in usings; a namespace needs a type to exist in the assembly.
-namespace Gestures { internal static class Namespace { } }
-namespace FingerGestures_UserInput { internal static class Namespace { } }
+// A namespace the game only names in a using; a namespace needs a type to exist in the assembly.
 namespace HedgehogTeam.EasyTouch { internal static class Namespace { } }
 
 public class Finger
