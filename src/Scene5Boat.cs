@@ -19,8 +19,8 @@ public class Scene5Boat : BaseBoatController
 	public bool onSky;
 	float tmpZ;
 	float tmpZ2;
-	Tweener a;
-	Tweener b;
+	Tweener bladeSpin;
+	Tweener bodyShake;
 
 	[HideInInspector]
 	public float touchFactor;   //触摸因素
@@ -214,7 +214,7 @@ public class Scene5Boat : BaseBoatController
 	{
 		// Spins the fan blade 0→180° every 0.3 s, restarting each loop. StopChuifengji kills this
 		// tween, so the fan must be started first.
-		a = chuifengji.GetChild(2).DOLocalRotate(Vector3.forward * 180, 0.3f, RotateMode.Fast).ChangeStartValue(Vector3.zero, -1).SetEase(Ease.Linear).SetLoops(-1, LoopType.Restart);
+		bladeSpin = chuifengji.GetChild(2).DOLocalRotate(Vector3.forward * 180, 0.3f, RotateMode.Fast).ChangeStartValue(Vector3.zero, -1).SetEase(Ease.Linear).SetLoops(-1, LoopType.Restart);
 		line1.gameObject.SetActive(true);
 		line2.gameObject.SetActive(true);    
 	}
@@ -223,21 +223,21 @@ public class Scene5Boat : BaseBoatController
 	{
 		line1.gameObject.SetActive(false);
 		line2.gameObject.SetActive(false);
-		a.Kill();
+		bladeSpin.Kill();
 	}
 
 	public void DetectChuifengji()
 	{
 		StartCoroutine("DetectTouch");
 		StartCoroutine(ChangeAlphaAndParticleAmount());
-		b = chuifengji.GetChild(0).GetChild(0).DOLocalMoveX(3, 0.1f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.Linear);
+		bodyShake = chuifengji.GetChild(0).GetChild(0).DOLocalMoveX(3, 0.1f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.Linear);
 	}
 
 	public void StopDetectChuifengji()
 	{
 		StopCoroutine("DetectTouch");
 		// The alpha and particle coroutine is not stopped here and keeps following touchFactor.
-		b.Kill();
+		bodyShake.Kill();
 	}
 
 	IEnumerator DetectTouch()   //检测触摸
